@@ -1358,12 +1358,11 @@ namespace SharpForth {
         /// </summary>
         private static void AddBuiltInWords() {
             EnumerateBuiltInWords();
-            EnumerateForthWords(typeof(Words).GetFields(BindingFlags.Static | BindingFlags.NonPublic));
-            EnumerateForthWords(typeof(Library).GetFields(BindingFlags.Static | BindingFlags.NonPublic));
 
             Debug.Print("; Initializing and Adding Forth Words to Dictionary.");
             foreach (var lde in LazyDictionary) {
                 Dictionary.Add(lde.Value);
+                LoadedWords.Add(lde.Value.Name);
 
                 if (lde.Value.Name.Equals("STATE")) {
                     STATE_ADDRESS = (Dictionary.IndexOf(Dictionary.Last()) << 16) + 6 * 4;
@@ -1384,6 +1383,9 @@ namespace SharpForth {
                     SPAN_ADDRESS = (Dictionary.IndexOf(Dictionary.Last()) << 16) + 6 * 4;
                 }
             }
+
+            EnumerateForthWords(typeof(Words).GetFields(BindingFlags.Static | BindingFlags.NonPublic));
+            EnumerateForthWords(typeof(Library).GetFields(BindingFlags.Static | BindingFlags.NonPublic));
         }
 
         /// <summary>

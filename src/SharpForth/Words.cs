@@ -339,7 +339,7 @@ namespace SharpForth
                Forth.NEXT();
            }));
 
-        private static readonly Lazy<DictionaryEntry> SEE = new Lazy<DictionaryEntry>(() => new DictionaryEntry("SEE", 0x00,
+        internal static readonly Lazy<DictionaryEntry> SEE = new Lazy<DictionaryEntry>(() => new DictionaryEntry("SEE", 0x00,
            delegate (DictionaryEntry e)
            {
                switch (Forth.STATE)
@@ -524,13 +524,13 @@ namespace SharpForth
             Forth.NEXT();
         }));
 
-        private static readonly Lazy<DictionaryEntry> LIT = new Lazy<DictionaryEntry>(() => new DictionaryEntry("LIT", 0x00,
+        internal static readonly Lazy<DictionaryEntry> LIT = new Lazy<DictionaryEntry>(() => new DictionaryEntry("LIT", 0x00,
                   delegate (DictionaryEntry self)
                   {
                       // This word is an internal word
                   }));
 
-        private static readonly Lazy<DictionaryEntry> LITSTRING = new Lazy<DictionaryEntry>(() => new DictionaryEntry("LITSTRING", 0x00,
+        internal static readonly Lazy<DictionaryEntry> LITSTRING = new Lazy<DictionaryEntry>(() => new DictionaryEntry("LITSTRING", 0x00,
                   delegate (DictionaryEntry e)
                   {
                       // This word is an internal word
@@ -560,6 +560,9 @@ namespace SharpForth
                 Forth.NEXT();
             }));
 
+        [Depends("DOCOL")]
+        [Depends("BRANCH")]
+        [Depends("EXIT")]
         private static readonly Lazy<DictionaryEntry> DP = new Lazy<DictionaryEntry>(() => new DictionaryEntry("DP", 0x00, new Int32[]
         { Forth.Locate("DOCOL")
         , Forth.Locate("LIT")
@@ -571,6 +574,9 @@ namespace SharpForth
         , Forth.Locate("EXIT")
         }));
 
+        [Depends("DOCOL")]
+        [Depends("BRANCH")]
+        [Depends("EXIT")]
         private static readonly Lazy<DictionaryEntry> LATEST = new Lazy<DictionaryEntry>(() => new DictionaryEntry("LATEST", 0x00, new Int32[]
         { Forth.Locate("DOCOL")
         , Forth.Locate("LIT")
@@ -594,7 +600,7 @@ namespace SharpForth
             Forth.NEXT();
         }));
 
-        private static readonly Lazy<DictionaryEntry> DOCOL = new Lazy<DictionaryEntry>(() => new DictionaryEntry("DOCOL", 0x00,
+        internal static readonly Lazy<DictionaryEntry> DOCOL = new Lazy<DictionaryEntry>(() => new DictionaryEntry("DOCOL", 0x00,
             delegate (DictionaryEntry e)
             {
                 Forth.PUSH_R_STACK(Forth.esi);
@@ -766,13 +772,13 @@ namespace SharpForth
                Forth.NEXT();
            }));
 
-        private static readonly Lazy<DictionaryEntry> BRANCH = new Lazy<DictionaryEntry>(() => new DictionaryEntry("BRANCH", 0x00,
+        internal static readonly Lazy<DictionaryEntry> BRANCH = new Lazy<DictionaryEntry>(() => new DictionaryEntry("BRANCH", 0x00,
            delegate (DictionaryEntry e)
            {
                // This word is an internal word. `BRANCH' is the name of the associated codeword.
            }));
 
-        private static readonly Lazy<DictionaryEntry> ZBRANCH = new Lazy<DictionaryEntry>(() => new DictionaryEntry("0BRANCH", 0x00,
+        internal static readonly Lazy<DictionaryEntry> ZBRANCH = new Lazy<DictionaryEntry>(() => new DictionaryEntry("0BRANCH", 0x00,
            delegate (DictionaryEntry e)
            {
                // This word is an internal word. `0BRANCH' is the name of the associated codeword.
@@ -813,7 +819,7 @@ namespace SharpForth
                Forth.PUSH_R_STACK(Forth.POP_P_STACK());
            }));
 
-        private static readonly Lazy<DictionaryEntry> PAREN_LOOP = new Lazy<DictionaryEntry>(() =>
+        internal static readonly Lazy<DictionaryEntry> PAREN_LOOP = new Lazy<DictionaryEntry>(() =>
            new DictionaryEntry("(LOOP)", 0x00, delegate (DictionaryEntry e)
            {
            }));
@@ -924,7 +930,7 @@ namespace SharpForth
             Forth.NEXT();
         }));
 
-        private static readonly Lazy<DictionaryEntry> XYYZ = new Lazy<DictionaryEntry>(() => new DictionaryEntry("XYYZ", DictionaryEntry.F_HIDDEN, delegate (DictionaryEntry e)
+        internal static readonly Lazy<DictionaryEntry> XYYZ = new Lazy<DictionaryEntry>(() => new DictionaryEntry("XYYZ", DictionaryEntry.F_HIDDEN, delegate (DictionaryEntry e)
         {
             Forth.DoOutput(Forth.ErrorMarker + "This Forth Word is reserved to protect Address 0", false);
             Forth.NEXT();
@@ -1187,6 +1193,7 @@ namespace SharpForth
              Forth.NEXT();
          }));
 
+        [Depends("EXIT")]
         private static readonly Lazy<DictionaryEntry> TRACE = new Lazy<DictionaryEntry>(() => new DictionaryEntry("TRACE", 0x00, new Int32[]
         { Forth.Locate("DOCOL")
         , Forth.Locate("LIT")
@@ -1198,6 +1205,8 @@ namespace SharpForth
         , Forth.Locate("EXIT")
         }));
 
+        [Depends("STORE")]
+        [Depends("EXIT")]
         private static readonly Lazy<DictionaryEntry> TRACEON = new Lazy<DictionaryEntry>(() => new DictionaryEntry("TRACEON", 0x00, new Int32[]
         { Forth.Locate("DOCOL")
         , Forth.Locate("LIT")
@@ -1207,6 +1216,8 @@ namespace SharpForth
         , Forth.Locate("EXIT")
         }));
 
+        [Depends("STORE")]
+        [Depends("EXIT")]
         private static readonly Lazy<DictionaryEntry> TRACEOFF = new Lazy<DictionaryEntry>(() => new DictionaryEntry("TRACEOFF", 0x00, new Int32[]
         { Forth.Locate("DOCOL")
         , Forth.Locate("LIT")
@@ -1260,7 +1271,7 @@ namespace SharpForth
             Forth.DoOutput(string.Empty, true);
         }));
 
-        private static readonly Lazy<DictionaryEntry> PAREN_SEE = new Lazy<DictionaryEntry>(() => new DictionaryEntry("(SEE)", DictionaryEntry.F_HIDDEN,
+        internal static readonly Lazy<DictionaryEntry> PAREN_SEE = new Lazy<DictionaryEntry>(() => new DictionaryEntry("(SEE)", DictionaryEntry.F_HIDDEN,
            delegate (DictionaryEntry e)
            {
                var ndx = Forth.PARAM_STACK.Pop();
@@ -1761,7 +1772,7 @@ namespace SharpForth
 
         #region Memory procedures
 
-        private static readonly Lazy<DictionaryEntry> EXIT = new Lazy<DictionaryEntry>(() =>
+        internal static readonly Lazy<DictionaryEntry> EXIT = new Lazy<DictionaryEntry>(() =>
            new DictionaryEntry("EXIT", 0x00,
                   delegate (DictionaryEntry e)
                   {
@@ -2059,6 +2070,7 @@ namespace SharpForth
             Forth.NEXT();
         }));
 
+        [Depends("LATEST")]
         private static readonly Lazy<DictionaryEntry> COLON = new Lazy<DictionaryEntry>(() => new DictionaryEntry(":", 0x00, new Int32[]
         { Forth.Locate("DOCOL")
         , Forth.Locate("CREATE")
@@ -2072,6 +2084,7 @@ namespace SharpForth
         , Forth.Locate("EXIT")
         }));
 
+        [Depends("LATEST")]
         private static readonly Lazy<DictionaryEntry> SEMICOLON = new Lazy<DictionaryEntry>(() => new DictionaryEntry(";", DictionaryEntry.F_IMMED, new Int32[]
         { Forth.Locate("DOCOL")
         , Forth.Locate("LIT")
@@ -2114,7 +2127,7 @@ namespace SharpForth
             Forth.NEXT();
         }));
 
-        private static readonly Lazy<DictionaryEntry> QUIT = new Lazy<DictionaryEntry>(() =>
+        internal static readonly Lazy<DictionaryEntry> QUIT = new Lazy<DictionaryEntry>(() =>
                   new DictionaryEntry("QUIT", 0x00, delegate (DictionaryEntry e)
                   {
                       // Initialise the return stack.
@@ -2301,7 +2314,7 @@ namespace SharpForth
             }
         }));
 
-        private static readonly Lazy<DictionaryEntry> PAREN_PLUS_LOOP = new Lazy<DictionaryEntry>(() => new DictionaryEntry("(+LOOP)", 0x00, delegate (DictionaryEntry e)
+        internal static readonly Lazy<DictionaryEntry> PAREN_PLUS_LOOP = new Lazy<DictionaryEntry>(() => new DictionaryEntry("(+LOOP)", 0x00, delegate (DictionaryEntry e)
         {
         }));
 
@@ -2594,7 +2607,7 @@ namespace SharpForth
             }
         }));
 
-        private static readonly Lazy<DictionaryEntry> DOES = new Lazy<DictionaryEntry>(() => new DictionaryEntry("DOES>", 0x00, delegate (DictionaryEntry e)
+        internal static readonly Lazy<DictionaryEntry> DOES = new Lazy<DictionaryEntry>(() => new DictionaryEntry("DOES>", 0x00, delegate (DictionaryEntry e)
         {
             if (Forth.STATE == 1)
             {
@@ -2608,6 +2621,7 @@ namespace SharpForth
             Forth.NEXT();
         }));
 
+        [Depends("LATEST")]
         private static readonly Lazy<DictionaryEntry> COLON_NONAME = new Lazy<DictionaryEntry>(() => new DictionaryEntry(":NONAME", 0x00, new Int32[]
         { Forth.Locate("DOCOL")
         , Forth.Locate("LIT")
@@ -2887,7 +2901,7 @@ namespace SharpForth
             throw new AbortException(-1, string.Empty);
         }));
 
-        private static readonly Lazy<DictionaryEntry> PAREN_ABORT_QUOTE = new Lazy<DictionaryEntry>(() =>
+        internal static readonly Lazy<DictionaryEntry> PAREN_ABORT_QUOTE = new Lazy<DictionaryEntry>(() =>
             new DictionaryEntry("(ABORT\")", DictionaryEntry.F_HIDDEN, delegate (DictionaryEntry e)
             {
                 // This word is an internal word

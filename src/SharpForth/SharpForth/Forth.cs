@@ -8,6 +8,10 @@ namespace SharpForth
 {
     public class DictionaryEntry
     {
+        internal const int F_0000 = Forth.FORTH_NONE_MASK;
+        internal const int F_HIDDEN = Forth.FORTH_HIDDEN_MASK;
+        internal const int F_IMMED = Forth.FORTH_IMMED_MASK;
+
         public delegate void DictionaryEntryDelegate(DictionaryEntry self);
         public event DictionaryEntryDelegate SharpCode;
 

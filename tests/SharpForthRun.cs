@@ -1,0 +1,46 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace SharpForth.Tests
+{
+    /// <summary>
+    /// Starts the built SharpForth.exe under mono as a user does, pipes Forth to it and returns what it prints.
+    /// </summary>
+    internal static class SharpForthRun
+    {
+        /// <summary>
+        /// What the program prints after its welcome and " · Loaded: N Words.".
+        /// </summary>
+        internal static string Output(string input, string arguments = "")
+        {
+            string output = Run(input, arguments, out _);
+            return output.Substring(output.IndexOf(" Words.") + 7);
+        }
+
+        internal static string Run(string input, string arguments, out int exitCode)
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SharpForth.exe");
+            var info = new ProcessStartInfo("mono", $"\"{exe}\" {arguments}")
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            };
+            using (var process = Process.Start(info))
+            {
+                var output = process.StandardOutput.ReadToEndAsync();
+                process.StandardInput.Write(input);
+                process.StandardInput.Close();
+                if (!process.WaitForExit(60000))
+                {
+                    process.Kill();
+                    process.WaitForExit();
+                }
+
+                exitCode = process.ExitCode;
+                return output.Result;
+            }
+        }
+    }
+}
