@@ -1168,9 +1168,13 @@ namespace SharpForth
         [Depends("2R>")]
         [Depends("2DUP")]
         [Depends("2>R")]
+        [Depends("[COMPILE]")]
+        [Depends("[']")]
+        [Depends(",")]
+        [Depends("IMMEDIATE")]
         [Syntax("( -- x1 x2 ) ( R: x1 x2 -- x1 x2 )")]
         internal static string TWO_R_FETECH =
-": 2R@ ( -- x1 x2 ) ( R: x1 x2 -- x1 x2 ) 2R> 2DUP 2>R ;\n";
+": 2R@ ( -- x1 x2 ) ( R: x1 x2 -- x1 x2 ) [COMPILE] 2R> ['] 2DUP , [COMPILE] 2>R ; IMMEDIATE\n";
 
         [WordName("2R>")]
         [WordSet(WordSets.CORE_EXT)]
@@ -1274,7 +1278,7 @@ namespace SharpForth
         [WordName("WITHIN")]
         [WordSet(WordSets.CORE_EXT)]
         [Depends("(")]
-        [Depends("ROT")]
+        [Depends("-ROT")]
         [Depends("OVER")]
         [Depends("<=")]
         [Depends("IF")]
@@ -1287,7 +1291,7 @@ namespace SharpForth
         internal static string WITHIN =
 "  ( c a b WITHIN returns true if a <= c and c < b )\n"
 + ": WITHIN\n"
-+ "    ROT                    ( b c a )\n"
++ "    -ROT                   ( b c a )\n"
 + "    OVER                   ( b c a c )\n"
 + "    <= IF\n"
 + "        >                  ( b c -- TRUE/FALSE )\n"

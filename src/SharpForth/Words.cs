@@ -76,8 +76,8 @@ namespace SharpForth
         private static readonly Lazy<DictionaryEntry> D_DOT_R = new Lazy<DictionaryEntry>(() => new DictionaryEntry("D.R", 0x00,
            delegate (DictionaryEntry e)
            {
-               var signedinteger64BitValue = Forth.POP_P_STACK_2D();
                var integerValue = Forth.POP_P_STACK();
+               var signedinteger64BitValue = Forth.POP_P_STACK_2D();
                Forth.DoOutput("{0}", signedinteger64BitValue.ToString().PadLeft(integerValue));
            }));
 
@@ -105,8 +105,8 @@ namespace SharpForth
         private static readonly Lazy<DictionaryEntry> DTWO_SLASH = new Lazy<DictionaryEntry>(() => new DictionaryEntry("D2/", 0x00,
            delegate (DictionaryEntry e)
            {
-               var value2 = Forth.POP_P_STACK_2UD();
-               Forth.PUSH_UD2P_STACK(value2 >> 1);
+               var value2 = Forth.POP_P_STACK_2D();
+               Forth.PUSH_D2P_STACK(value2 >> 1);
            }));
 
         private static readonly Lazy<DictionaryEntry> D_LESS_THAN = new Lazy<DictionaryEntry>(() => new DictionaryEntry("D<", 0x00,
