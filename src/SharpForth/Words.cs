@@ -22,8 +22,8 @@ namespace SharpForth
              delegate (DictionaryEntry e)
              {
                  CREATE.Value.Invoke();
-                 var lo = Forth.POP_P_STACK();
                  var hi = Forth.POP_P_STACK();
+                 var lo = Forth.POP_P_STACK();
                  Forth.Dictionary.Last().Definition.Add(Forth.Locate("DOCOL"));
                  Forth.Dictionary.Last().Definition.Add(Forth.Locate("LIT"));
                  Forth.Dictionary.Last().Definition.Add(lo);
@@ -2628,7 +2628,7 @@ namespace SharpForth
         , 0
         , Forth.Locate("LIT")
         , 0
-        , Forth.Dictionary.IndexOf(PAREN_CREATE.Value)
+        , Forth.I2A(Forth.Dictionary.IndexOf(PAREN_CREATE.Value))
         , Forth.Locate("LATEST")
         , Forth.Locate("@")
         , Forth.Locate("LIT")
@@ -2912,7 +2912,9 @@ namespace SharpForth
             switch (Forth.STATE)
             {
                 case 1:
+                    Forth.FindHidden = true;
                     Forth.Dictionary[Forth.Dictionary.Count - 1].Definition.Add(Forth.Locate("(ABORT\")"));
+                    Forth.FindHidden = false;
 
                     int t1 = Forth.Dictionary.Last().Definition.Count;
                     Forth.Dictionary.Last().Definition.Add(0);
@@ -3201,7 +3203,9 @@ namespace SharpForth
             Forth.Dictionary.Last().Definition.Add(Forth.Locate("DOCOL"));
             Forth.Dictionary.Last().Definition.Add(Forth.Locate("LIT"));
             Forth.Dictionary.Last().Definition.Add(Forth.LATEST);
+            Forth.FindHidden = true;
             Forth.Dictionary.Last().Definition.Add(Forth.Locate("(MARKER)"));
+            Forth.FindHidden = false;
             Forth.Dictionary.Last().Definition.Add(Forth.Locate("EXIT"));
         }));
 
