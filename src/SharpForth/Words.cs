@@ -287,15 +287,14 @@ namespace SharpForth
            delegate (DictionaryEntry e)
            {
                var count = Forth.POP_P_STACK();
-               if (count > 0)
+               var a2 = Forth.POP_P_STACK();
+               var a1 = Forth.POP_P_STACK();
+               for (int i = count - 1; i >= 0; i--)
                {
-                   Forth.PUSH_P_STACK(count);
+                   Forth.PUSH_P_STACK(a1 + i);
+                   Forth.PUSH_P_STACK(a2 + i);
+                   Forth.PUSH_P_STACK(1);
                    C_MOVE.Value.Invoke();
-               }
-               else
-               {
-                   Forth.POP_P_STACK();
-                   Forth.POP_P_STACK();
                }
 
                Forth.NEXT();
@@ -968,7 +967,7 @@ namespace SharpForth
                Forth.DoOutput("( ", false);
                foreach (var i in Forth.FPARAM_STACK.ToArray())
                {
-                   Forth.DoOutput($"{i.ToString("E:")} ", false);
+                   Forth.DoOutput($"{i.ToString("E")} ", false);
                }
 
                Forth.DoOutput(") ", false);
@@ -2110,13 +2109,13 @@ namespace SharpForth
                 {
                     case MemoryType.NONE:
                         c1.iVal = Forth.Dictionary[Forth.A2I(a2)].Definition[Forth.A2D(a2)];
-                        Forth.DoOutput("{0}", (char)c1[i % 4]);
+                        Forth.DoOutput("{0}", (char)c1[a2 % 4]);
                         break;
                     case MemoryType.DICT:
-                        Forth.DoOutput("MemoryType 2 Not Implemented", false);
+                        Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
                     case MemoryType.HOLD:
-                        Forth.DoOutput("MemoryType 1 Not Implemented", false);
+                        Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
                     case MemoryType.BUFFER:
                         Forth.DoOutput("{0}", Forth.STRING_BUFFER[Forth.A2A(a2)]);
@@ -2251,7 +2250,7 @@ namespace SharpForth
                         b1.iVal = 0;
                     }
 
-                    Forth.LATEST = i1;
+                    Forth.LATEST = Forth.I2A(i1);
                     Forth.DP = Forth.LATEST + (Forth.Dictionary[Forth.A2I(Forth.LATEST)].Definition.Count << 2);
                     Forth.PUSH_P_STACK(wa);
                     Forth.PUSH_P_STACK(i2);
@@ -2312,6 +2311,8 @@ namespace SharpForth
             {
                 Forth.Dictionary.Last().Definition.Add(0);
             }
+
+            Forth.DP = Forth.LATEST + (Forth.Dictionary[Forth.A2I(Forth.LATEST)].Definition.Count << 2);
         }));
 
         internal static readonly Lazy<DictionaryEntry> PAREN_PLUS_LOOP = new Lazy<DictionaryEntry>(() => new DictionaryEntry("(+LOOP)", 0x00, delegate (DictionaryEntry e)
@@ -2466,6 +2467,13 @@ namespace SharpForth
             int u = Forth.POP_P_STACK();
             int a2 = Forth.POP_P_STACK();
             int a1 = Forth.POP_P_STACK();
+            int step = a2 > a1 ? -1 : 1;
+            if (step < 0)
+            {
+                a1 += u - 1;
+                a2 += u - 1;
+            }
+
             for (var i = 0; i < u; i++)
             {
                 byte c = 0;
@@ -2504,8 +2512,8 @@ namespace SharpForth
                         break;
                 }
 
-                a1++;
-                a2++;
+                a1 += step;
+                a2 += step;
             }
 
             Forth.NEXT();
@@ -2689,7 +2697,7 @@ namespace SharpForth
         private static readonly Lazy<DictionaryEntry> NUMBERSIGNS = new Lazy<DictionaryEntry>(() => new DictionaryEntry("#S", 0x00, delegate (DictionaryEntry e)
         {
             Int64 quot = Forth.POP_P_STACK_2D();
-            while (quot != 0)
+            do
             {
                 Int64 rem;
                 quot = Math.DivRem(Math.Abs(quot), Forth.BASE, out rem);
@@ -2697,6 +2705,7 @@ namespace SharpForth
                 char c = (char)((rem < 10) ? rem + (short)'0' : (rem - 10) + (short)'A');
                 Forth.PICTURE = string.Concat(c.ToString(), Forth.PICTURE);
             }
+            while (quot != 0);
 
             Forth.PUSH_P_STACK((int)(quot & 0xffffffff));
             Forth.PUSH_P_STACK((int)(quot >> 32));
