@@ -10,12 +10,12 @@ namespace SharpForth.Tests
     internal static class SharpForthRun
     {
         /// <summary>
-        /// What the program prints after its welcome, " · Loaded: N Words." and the first prompt.
+        /// What the program prints after its welcome, " · Loaded: N Words." and the first prompt, with no carriage returns.
         /// </summary>
         internal static string Output(string input, string arguments = "")
         {
             string output = Run(input, arguments, out _);
-            return output.Substring(output.IndexOf("#4th>") + 5);
+            return output.Substring(output.IndexOf("#4th>") + 5).Replace("\r", "");
         }
 
         internal static string Run(string input, string arguments, out int exitCode)

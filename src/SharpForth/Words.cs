@@ -979,12 +979,13 @@ namespace SharpForth
            {
                WORD.Value.Invoke();
                FIND.Value.Invoke();
-               var ndx = Forth.A2I(Forth.PARAM_STACK.Pop());
-               var found = ndx == -1;
+               var address = Forth.PARAM_STACK.Pop();
+               var ndx = Forth.A2I(address);
+               var found = address == -1;
                if (found == false)
                {
                    var str = Forth.Dictionary[ndx].Name;
-                   FieldInfo[] fi = typeof(Library).GetFields(BindingFlags.Static | BindingFlags.Public);
+                   FieldInfo[] fi = typeof(Library).GetFields(BindingFlags.Static | BindingFlags.NonPublic);
                    foreach (FieldInfo i in fi)
                    {
                        if (Forth.GetWordName(i).Equals(str) == false)
@@ -1028,12 +1029,13 @@ namespace SharpForth
            {
                WORD.Value.Invoke();
                FIND.Value.Invoke();
-               var ndx = Forth.A2I(Forth.PARAM_STACK.Pop());
-               var found = ndx == -1;
+               var address = Forth.PARAM_STACK.Pop();
+               var ndx = Forth.A2I(address);
+               var found = address == -1;
                if (found == false)
                {
                    var str = Forth.Dictionary[ndx].Name;
-                   FieldInfo[] fi = typeof(Library).GetFields(BindingFlags.Static | BindingFlags.Public);
+                   FieldInfo[] fi = typeof(Library).GetFields(BindingFlags.Static | BindingFlags.NonPublic);
                    foreach (FieldInfo i in fi)
                    {
                        if (Forth.GetWordName(i).Equals(str) == false)
