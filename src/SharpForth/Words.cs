@@ -1161,9 +1161,9 @@ namespace SharpForth
              var a = Forth.POP_P_STACK();
              var path = Forth.FetchWord(a, u).Trim('\"').Trim('\'');
 
-             if ((string.IsNullOrEmpty(path) == false) && Uri.IsWellFormedUriString(path, UriKind.Absolute))
+             var text = (string.IsNullOrEmpty(path) == false) && Uri.IsWellFormedUriString(path, UriKind.Absolute) ? Forth.GetWebPage(new Uri(path)) : null;
+             if (text != null)
              {
-                 var text = Forth.GetWebPage(new Uri(path));
                  Forth.DoOutput(string.Format("Reading {0} characters", text.Length), true);
 
                  foreach (char c in text)
