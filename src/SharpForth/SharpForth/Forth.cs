@@ -234,12 +234,13 @@ namespace SharpForth
                             Cursor++;
                             // The CREATEd word becomes DOCOL LIT <data> <code after DOES>> EXIT DATA-MARKER <data>.
                             List<int> created = Forth.Dictionary.Last().Definition;
-                            if (created.Count == 0 || created[0] != Forth.Locate(Words.DOCOL.Value.Name))
+                            List<int> code = Definition.GetRange(Cursor, Definition.Count - 1 - Cursor);
+                            if (created.Count == 0 || created[0] != Forth.Locate("DOCOL"))
                             {
                                 created.InsertRange(0, new[] { Forth.Locate("DOCOL"), Forth.Locate("LIT"), Forth.I2A(Forth.Dictionary.Count - 1) + 20, Forth.Locate("EXIT"), Forth.Locate("DATA-MARKER") });
                             }
-                            created.InsertRange(3, Definition.GetRange(Cursor, Definition.Count - 1 - Cursor));
-                            created[2] += (Definition.Count - 1 - Cursor) << 2;
+                            created.InsertRange(3, code);
+                            created[2] += code.Count << 2;
                             break;
                         }
                         else if(Forth.Dictionary[index].Name.Equals(Words.SEE.Value.Name))
