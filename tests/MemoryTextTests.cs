@@ -38,9 +38,10 @@ namespace SharpForth.Tests
         {
             string output = SharpForthRun.Output(
                 "HERE CREATE X 10 ALLOT HERE X - . HERE 7 , HERE SWAP - . HERE 1 C, HERE SWAP - . ALIGN HERE 3 AND . "
-                + "CREATE F 8 ALLOT F 8 42 FILL F 1+ 2 ERASE F 3 + 2 BLANK F 6 TYPE 3 F C! F COUNT .\n");
+                + "CREATE F 8 ALLOT F 8 42 FILL F 1+ 2 ERASE F 3 + 2 BLANK F 6 TYPE 3 F C! F COUNT . F 1+ F C@C! F C@ . "
+                + "WORD .abc DROP 3 OVER C! COUNT TYPE\n");
 
-            Assert.StartsWith("12 4 1 0 *\0\0  *3 ", output);
+            Assert.StartsWith("12 4 1 0 *\0\0  *3 0 abc", output);
         }
 
         [Fact]
@@ -58,10 +59,10 @@ namespace SharpForth.Tests
         {
             string output = SharpForthRun.Output(
                 "CREATE BUF 20 ALLOT BUF 20 ACCEPT\nhello world\n. BUF 11 TYPE SPACE BUF 3 ACCEPT abc . BUF 3 TYPE SPACE BUF 10 EXPECT\nxyz\nSPAN @ . "
-                + "PARSE |a b| TYPE SPACE WORD DUP FIND 0> . 0 0 S\" 12x\" >NUMBER . DROP D. SPACE S\" 456\" NUMBER . . "
+                + "CHAR | PARSE a b| TYPE SPACE WORD DUP FIND 0> . 0 0 S\" 12x\" >NUMBER . DROP D. SPACE S\" 456\" NUMBER . . "
                 + ": T SAVE-INPUT RESTORE-INPUT . ; T ( comment ) 1 2 + . \\ 9 .\nSOURCE-ID .\n");
 
-            Assert.StartsWith("11 hello world 3 abc 3 a b -1 1 12 0 456 -1 3 0 ", output);
+            Assert.StartsWith("11 hello world 3 abc 3 a b -1 1 12 0 456 0 3 0 ", output);
         }
     }
 }

@@ -54,9 +54,9 @@ namespace SharpForth.Tests
         public void SystemWordsAnswer()
         {
             string output = SharpForthRun.Output(
-                "TRACEON TRACE @ TRACEOFF TRACE @ . . VERSION . : T RDEPTH . ; T S\" /PAD\" ENVIRONMENT? . . TIME&DATE DEPTH . DROPALL TERM-WIDTH . EMIT? .\n");
+                "TRACEON TRACE @ TRACEOFF TRACE @ . . VERSION . : T RDEPTH . ; T S\" /PAD\" ENVIRONMENT? . . S\" NOPE\" ENVIRONMENT? . TIME&DATE DEPTH . DROPALL TERM-WIDTH . EMIT? .\n");
 
-            Assert.StartsWith("0 -1 100 1 -1 1024 6 80 -1 ", output);
+            Assert.StartsWith("0 -1 100 1 -1 1024 0 6 80 -1 ", output);
         }
     }
 }

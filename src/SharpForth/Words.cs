@@ -870,8 +870,8 @@ namespace SharpForth
 
         private static readonly Lazy<DictionaryEntry> CCOPY = new Lazy<DictionaryEntry>(() => new DictionaryEntry("C@C!", 0x00, delegate (DictionaryEntry e)
         {
-            int i = Forth.POP_P_STACK();
             int j = Forth.POP_P_STACK();
+            int i = Forth.POP_P_STACK();
             byte v = 0;
 
             switch (Forth.A2M(i))
@@ -2456,6 +2456,7 @@ namespace SharpForth
                     break;
                 case MemoryType.BUFFER:
                     c = (byte)Forth.STRING_BUFFER[Forth.A2A(a)];
+                    a++;
                     break;
             }
 
@@ -2905,6 +2906,10 @@ namespace SharpForth
             {
                 Forth.PUSH_P_STACK(0);
             }
+            else
+            {
+                Forth.PUSH_P_STACK(0);
+            }
         }));
 
         private static readonly Lazy<DictionaryEntry> ABORT = new Lazy<DictionaryEntry>(() => new DictionaryEntry("ABORT", 0x00, delegate (DictionaryEntry e)
@@ -3104,7 +3109,7 @@ namespace SharpForth
                           i--;
                       }
 
-                      Forth.PUSH_P_STACK(i == 0 ? -1 : 0);
+                      Forth.PUSH_P_STACK(i == 0 ? 0 : -1);
                   }));
 
         private static readonly Lazy<DictionaryEntry> ACCEPT = new Lazy<DictionaryEntry>(() =>
@@ -3190,11 +3195,10 @@ namespace SharpForth
            new DictionaryEntry("PARSE", 0x00, delegate (DictionaryEntry e)
            {
                int St = Forth.STRING_BUFFER.Count;
+               char c1 = (char)Forth.POP_P_STACK();
 
                if (Forth.DoInputAvailable() == true)
                {
-                   char c1 = Forth.DoInputChar(true);
-
                    char c2 = Forth.DoInputChar(true);
                    while (c1 != c2)
                    {
