@@ -19,9 +19,9 @@ namespace SharpForth
 
         Dictionary.Last().Definition.Add(Locate("DOCOL"));
         Dictionary.Last().Definition.Add(Locate("LIT"));
-        Dictionary.Last().Definition.Add(xUpper);
-        Dictionary.Last().Definition.Add(Locate("LIT"));
         Dictionary.Last().Definition.Add(xLower);
+        Dictionary.Last().Definition.Add(Locate("LIT"));
+        Dictionary.Last().Definition.Add(xUpper);
         Dictionary.Last().Definition.Add(Locate("EXIT"));
 
         NEXT();
@@ -66,8 +66,8 @@ namespace SharpForth
     internal static readonly Lazy<DictionaryEntry> D_DOT_R = new Lazy<DictionaryEntry>(() => new DictionaryEntry("D.R", 0,
       delegate
       {
-        long l1 = POP_P_STACK_2D();
         int n1 = POP_P_STACK();
+        long l1 = POP_P_STACK_2D();
 
         string s1 = l1.ToString().PadLeft(n1);
         DoOutput("{0}", s1);
@@ -100,9 +100,9 @@ namespace SharpForth
     internal static readonly Lazy<DictionaryEntry> D_TWO_SLASH = new Lazy<DictionaryEntry>(() => new DictionaryEntry("D2/", 0,
       delegate
       {
-        ulong ul1 = POP_P_STACK_2UD();
+        long l1 = POP_P_STACK_2D();
 
-        PUSH_UD2P_STACK((ul1 >> 1));
+        PUSH_D2P_STACK((l1 >> 1));
       } ));
 
     internal static readonly Lazy<DictionaryEntry> D_LESS = new Lazy<DictionaryEntry>(() => new DictionaryEntry("D<", 0,
@@ -301,8 +301,15 @@ namespace SharpForth
 
         if (l > 0)
           {
-            PUSH_P_STACK(l);
-            C_MOVE.Value.Invoke();
+            int dest = POP_P_STACK();
+            int src = POP_P_STACK();
+            for (int i = l - 1; i >= 0; i--)
+              {
+                PUSH_P_STACK(src + i);
+                PUSH_P_STACK(dest + i);
+                PUSH_P_STACK(1);
+                C_MOVE.Value.Invoke();
+              }
           }
         else
           {

@@ -626,8 +626,8 @@ namespace SharpForth
       (int)WordAttributes.None,
       (DictionaryEntry e) =>
       {
-        int addr1 = Forth.POP_P_STACK();
         int addr2 = Forth.POP_P_STACK();
+        int addr1 = Forth.POP_P_STACK();
         byte res1 = 0;
 
         int mType = Forth.A2M(addr1);
@@ -792,7 +792,7 @@ namespace SharpForth
 
         foreach (double item in Forth.FPARAM_STACK.ToArray())
         {
-          Forth.DoOutput(string.Format("{0} ", item.ToString("E:")), false);
+          Forth.DoOutput(string.Format("{0} ", item.ToString("E")), false);
         }
 
         Forth.DoOutput(") ", false);
@@ -808,12 +808,13 @@ namespace SharpForth
       {
         WORD.Value.Invoke();
         FIND.Value.Invoke();
-        int index = Forth.A2I(Forth.PARAM_STACK.Pop());
-        bool found = index == -1;
+        int address = Forth.PARAM_STACK.Pop();
+        int index = Forth.A2I(address);
+        bool found = address == -1;
         if (!found)
         {
           string name = Forth.Dictionary[index].Name;
-          foreach (FieldInfo field in typeof(Library).GetFields(BindingFlags.Public | BindingFlags.Static))
+          foreach (FieldInfo field in typeof(Library).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
           {
             if (Forth.GetWordName(field).Equals(name))
             {
@@ -856,13 +857,14 @@ namespace SharpForth
       {
         WORD.Value.Invoke();
         FIND.Value.Invoke();
-        int index = Forth.A2I(Forth.PARAM_STACK.Pop());
-        bool found = index == -1;
+        int address = Forth.PARAM_STACK.Pop();
+        int index = Forth.A2I(address);
+        bool found = address == -1;
 
         if (!found)
         {
           string name = Forth.Dictionary[index].Name;
-          foreach (FieldInfo field in typeof(Library).GetFields(BindingFlags.Public | BindingFlags.Static))
+          foreach (FieldInfo field in typeof(Library).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
           {
             if (Forth.GetWordName(field).Equals(name))
             {
@@ -1010,9 +1012,9 @@ namespace SharpForth
 
         string path = Forth.FetchWord(addr, u1, false).Trim(new[] { '\"' }).Trim(new[] { '\'' });
 
-        if (!string.IsNullOrEmpty(path) && Uri.IsWellFormedUriString(path, UriKind.Absolute))
+        string txt = !string.IsNullOrEmpty(path) && Uri.IsWellFormedUriString(path, UriKind.Absolute) ? Forth.GetWebPage(new Uri(path)) : null;
+        if (txt != null)
         {
-          string txt = Forth.GetWebPage(new Uri(path));
 
           Forth.DoOutput(string.Format("Reading {0} characters", txt.Length), true);
 

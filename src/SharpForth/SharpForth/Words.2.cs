@@ -171,6 +171,10 @@ namespace SharpForth
             {
                 Forth.PUSH_P_STACK((int)0x00u);
             }
+            else
+            {
+                Forth.PUSH_P_STACK((int)0x00u);
+            }
         }));
 
         public static Lazy<DictionaryEntry> ABORT = new Lazy<DictionaryEntry>(() => new DictionaryEntry("ABORT", 0x0000, (e) =>
@@ -190,7 +194,9 @@ namespace SharpForth
                 case Compilation.COMPILE_MODE:
                     {
                         // Bytes to Int32 packing stuff copied from SStore
+                        Forth.FindHidden = true;
                         Forth.Dictionary[Forth.Dictionary.Count - 1].Definition.Add(Forth.Locate("(ABORT\")"));
+                        Forth.FindHidden = false;
 
                         int OutgoingLenPtr = Forth.Dictionary.Last().Definition.Count;
                         Forth.Dictionary.Last().Definition.Add((Int32)0);
@@ -356,7 +362,7 @@ namespace SharpForth
                 Forth.input.Enqueue((char)Forth.POP_P_STACK());
                 count--;
             }
-            Forth.PUSH_P_STACK(count == (int)0x0000_0000 ? -1 : 0);
+            Forth.PUSH_P_STACK(count == (int)0x0000_0000 ? 0 : -1);
         }));
         #endregion
 
@@ -440,9 +446,9 @@ namespace SharpForth
         public static Lazy<DictionaryEntry> PARSE = new Lazy<DictionaryEntry>(() => new DictionaryEntry("PARSE", 0x0000, (e) =>
         {
             int _ptr = Forth.STRING_BUFFER.Count;
+            char c = (char)Forth.POP_P_STACK();
             if (Forth.DoInputAvailable())
             {
-                char c = Forth.DoInputChar(true);
                 char tc;
                 do
                 {
@@ -466,7 +472,9 @@ namespace SharpForth
             Forth.Dictionary.Last().Definition.Add(Forth.Locate("DOCOL"));
             Forth.Dictionary.Last().Definition.Add(Forth.Locate("LIT"));
             Forth.Dictionary.Last().Definition.Add(Forth.LATEST);
+            Forth.FindHidden = true;
             Forth.Dictionary.Last().Definition.Add(Forth.Locate("(MARKER)"));
+            Forth.FindHidden = false;
             Forth.Dictionary.Last().Definition.Add(Forth.Locate("EXIT"));
         }));
 

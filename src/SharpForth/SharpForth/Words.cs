@@ -204,7 +204,7 @@ namespace SharpForth
                         }
 
                         // set up the new LATEST
-                        Forth.LATEST = addr;
+                        Forth.LATEST = Forth.I2A(addr);
                         Forth.DP = Forth.LATEST + (Forth.Dictionary[Forth.A2I(Forth.LATEST)].Definition.Count << 2);
 
                         Forth.PUSH_P_STACK(daddr);
@@ -280,6 +280,7 @@ namespace SharpForth
                     Forth.Dictionary.Last().Definition.Add(0);
                 }
 
+                Forth.DP = Forth.LATEST + (Forth.Dictionary[Forth.A2I(Forth.LATEST)].Definition.Count << 2);
             })));
 
         public static Lazy<DictionaryEntry> PLUSLOOPPAREN = new Lazy<DictionaryEntry>(() => new DictionaryEntry("(+LOOP)", 0,
@@ -441,6 +442,7 @@ namespace SharpForth
                         break;
                     case -1073741824:
                         c = (byte)Forth.STRING_BUFFER[Forth.A2A(c_addr)];
+                        c_addr++;
                         break;
                 }
 
@@ -456,6 +458,12 @@ namespace SharpForth
                 int u = Forth.POP_P_STACK();
                 int addr2 = Forth.POP_P_STACK();
                 int addr1 = Forth.POP_P_STACK();
+                int step = addr2 > addr1 ? -1 : 1;
+                if (step < 0)
+                {
+                    addr1 += u - 1;
+                    addr2 += u - 1;
+                }
 
                 for(int i = 0; i < u; i++)
                 {
@@ -496,8 +504,8 @@ namespace SharpForth
                             break;
                     }
 
-                    addr1++;
-                    addr2++;
+                    addr1 += step;
+                    addr2 += step;
                 }
 
                 Forth.NEXT();
@@ -649,7 +657,7 @@ namespace SharpForth
             Forth.Locate("DOCOL"),
             Forth.Locate("LIT"), 0,
             Forth.Locate("LIT"), 0,
-            Forth.Dictionary.IndexOf(PAREN_CREATE.Value),
+            Forth.I2A(Forth.Dictionary.IndexOf(PAREN_CREATE.Value)),
             Forth.Locate("LATEST"), Forth.Locate("@"),
             Forth.Locate("LIT"), Forth.Locate("DOCOL"),
             Forth.Locate(","),
@@ -730,7 +738,7 @@ namespace SharpForth
             {
                 Int64 ud1 = Forth.POP_P_STACK_2D();
 
-                while (ud1 != 0)
+                do
                 {
                     Int64 remainder = 0;
                     ud1 = Math.DivRem(Math.Abs(ud1), Forth.BASE, out remainder);
@@ -741,6 +749,7 @@ namespace SharpForth
 
                     Forth.PICTURE = c.ToString() + Forth.PICTURE;
                 }
+                while (ud1 != 0);
 
                 Forth.PUSH_P_STACK((int)(ud1 & 0x00000000FFFFFFFF));
                 Forth.PUSH_P_STACK((int)(ud1 >> 32));
