@@ -1122,7 +1122,7 @@ namespace SharpForth {
         internal static long POP_P_STACK_2D() {
             int msw = POP_P_STACK();
             int lsw = POP_P_STACK();
-            long result = ((long)(uint)msw << FORTH_HIDDEN_MASK) | (uint)lsw;
+            long result = ((long)(uint)msw << 32) | (uint)lsw;
 
             if (result != CheckBitConverter(msw, lsw)) {
                 Debugger.Break();
@@ -1154,7 +1154,7 @@ namespace SharpForth {
         internal static ulong POP_P_STACK_2UD() {
             int msw = POP_P_STACK();
             int lsw = POP_P_STACK();
-            ulong result = ((ulong)(uint)msw << FORTH_HIDDEN_MASK) | (uint)lsw;
+            ulong result = ((ulong)(uint)msw << 32) | (uint)lsw;
 
             if (result != CheckBitConverterU(msw, lsw)) {
                 Debugger.Break();
@@ -1185,7 +1185,7 @@ namespace SharpForth {
         /// <param name="dat">The 64 bit Integer.</param>
         internal static void PUSH_D2P_STACK(long dat) {
             PUSH_P_STACK((int)(dat & 0x00000000FFFFFFFF));
-            PUSH_P_STACK((int)(dat >> FORTH_HIDDEN_MASK));
+            PUSH_P_STACK((int)(dat >> 32));
         }
 
         /// <summary>
@@ -1194,7 +1194,7 @@ namespace SharpForth {
         /// <param name="dat">The 64 bit Integer.</param>
         internal static void PUSH_UD2P_STACK(ulong dat) {
             PUSH_P_STACK((int)(dat & 0x00000000FFFFFFFF));
-            PUSH_P_STACK((int)(dat >> FORTH_HIDDEN_MASK));
+            PUSH_P_STACK((int)(dat >> 32));
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Action = System.Action;
 using System.Diagnostics;
 using System.Linq;
 
@@ -8,7 +7,7 @@ namespace SharpForth
 {
     public class DictionaryEntry
     {
-        internal const int F_0000 = Forth.FORTH_NONE_MASK;
+        internal const int F_NONE = Forth.FORTH_NONE_MASK;
         internal const int F_HIDDEN = Forth.FORTH_HIDDEN_MASK;
         internal const int F_IMMED = Forth.FORTH_IMMED_MASK;
 
@@ -125,7 +124,7 @@ namespace SharpForth
 
         public void ToggleHide()
         {
-            Flags ^= 32;
+            Flags ^= F_HIDDEN;
         }
 
         public override string ToString()
@@ -143,7 +142,7 @@ namespace SharpForth
 
         internal void ToggleImmed()
         {
-            Flags ^= 128;
+            Flags ^= F_IMMED;
         }
 
         private void Execute()
@@ -160,7 +159,7 @@ namespace SharpForth
                 {
                     while (Cursor < Definition.Count)
                     {
-                        int index = Definition[Cursor] >> 4 * 4;
+                        int index = Definition[Cursor] >> 16;
                         if (Forth.Dictionary[index].Name.Equals(Words.LIT.Value.Name))
                         {
                             Cursor++;
@@ -175,7 +174,7 @@ namespace SharpForth
                         {
                             Cursor++;
                             int nextDef = Definition[Cursor];
-                            Forth.PARAM_STACK.Push((Forth.Dictionary.IndexOf(this) << (4 * 4)) | ((Cursor + 1) << 2));
+                            Forth.PARAM_STACK.Push((Forth.Dictionary.IndexOf(this) << 16) | ((Cursor + 1) << 2));
                             Forth.PARAM_STACK.Push(nextDef);
                             nextDef = (nextDef + 3) & unchecked((int)0xFFFFFFFC);
                             Cursor += nextDef / 4;
@@ -187,19 +186,19 @@ namespace SharpForth
                             int l = Definition[Cursor]; // Don't need it if we have a \0
                             string errMsg = string.Empty;
 
-                            Int32ByteUnion burger = new Int32ByteUnion(0x0000_0000);
+                            Int32ByteUnion cell = new Int32ByteUnion(0x0000_0000);
                             for (int j = 0; j < l; j++)
                             {
                                 if (j % 4 == 0)
                                 {
                                     Cursor++;
                                 }
-                                burger.iVal = Definition[Cursor];
-                                errMsg += ((char)burger[j % 4]).ToString();
+                                cell.iVal = Definition[Cursor];
+                                errMsg += ((char)cell[j % 4]).ToString();
 
                             }
                             int test = Forth.POP_P_STACK();
-                            if (test != (int)0)
+                            if (test != 0)
                             {
                                 throw new AbortException(test, errMsg);
                             }

@@ -306,7 +306,7 @@ namespace SharpForth
 
         private static readonly Lazy<DictionaryEntry> FORGET = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
            "FORGET",
-           DictionaryEntry.F_0000,
+           DictionaryEntry.F_NONE,
               delegate (DictionaryEntry e)
               {
                   WORD.Value.Invoke();
@@ -326,7 +326,7 @@ namespace SharpForth
                var tmpz = Forth.Dictionary.ToArray();
                foreach (var d in tmpz.Reverse())
                {
-                   if ((d.Flags & DictionaryEntry.F_HIDDEN) != DictionaryEntry.F_0000)
+                   if ((d.Flags & DictionaryEntry.F_HIDDEN) != DictionaryEntry.F_NONE)
                    {
                        continue;
                    }
