@@ -254,16 +254,16 @@ namespace SharpForth
           {
             switch (A2M(src + step))
               {
-                case 0:
+                case MEM_DEF:
                   @byte = new Int32ByteUnion(Dictionary[A2I((src + step))].Definition[A2D((src + step))])[(src + step) % 4]; // of four bytes, get next byte
                   break;
-                case 1073741824:
+                case MEM_RSP:
                   DoOutput("MemoryType 1 Not Implemented", false);
                   return;
-                case int.MinValue:
+                case MEM_PRM:
                   DoOutput("MemoryType 2 Not Implemented", false);
                   return;
-                case -1073741824:
+                case MEM_WRD:
                   @byte = (byte)STRING_BUFFER[A2A(src + step)];
                   break;
                 default:
@@ -272,18 +272,18 @@ namespace SharpForth
 
             switch (A2M(dest + step))
               {
-                case 0:
+                case MEM_DEF:
                   Int32ByteUnion tempInt32 = new Int32ByteUnion(Dictionary[A2I((dest + step))].Definition[A2D((dest + step))]);
                   tempInt32[(dest + step) % 4] = @byte;
                   Dictionary[A2I((dest + step))].Definition[A2D((dest + step))] = tempInt32.iVal;
                   break;
-                case 1073741824:
+                case MEM_RSP:
                   DoOutput("MemoryType 1 Not Implemented", false);
                   return;
-                case int.MinValue:
+                case MEM_PRM:
                   DoOutput("MemoryType 2 Not Implemented", false);
                   return;
-                case -1073741824:
+                case MEM_WRD:
                   STRING_BUFFER[A2A(dest + step)] = (char)@byte;
                   break;
                 default:
@@ -432,17 +432,17 @@ namespace SharpForth
 
             switch (A2M(xaddr))
               {
-                case 0:
+                case MEM_DEF:
                   tempInt32.iVal = Dictionary[A2I(xaddr)].Definition[A2D(xaddr)];
                   @byte = tempInt32[(xaddr) % 4];
                   break;
-                case 1073741824:
+                case MEM_RSP:
                   DoOutput("MemoryType 1 Not Implemented", false);
                   break;
-                case int.MinValue:
+                case MEM_PRM:
                   DoOutput("MemoryType 2 Not Implemented", false);
                   break;
-                case -1073741824:
+                case MEM_WRD:
                   @byte = (byte)STRING_BUFFER[A2A(xaddr)];
                   break;
                 default:

@@ -3,17 +3,6 @@ using System;
 namespace SharpForth
 {
     /// <summary>
-    /// The Memory Types that Forth.A2M tells apart in an address.
-    /// </summary>
-    internal static class MemoryType
-    {
-        internal const int NONE = Forth.MEM_DEF;
-        internal const int DICT = Forth.MEM_RSP;
-        internal const int HOLD = Forth.MEM_PRM;
-        internal const int BUFFER = Forth.MEM_WRD;
-    }
-
-    /// <summary>
     /// The values of STATE.
     /// </summary>
     internal static class Compilation

@@ -28,17 +28,17 @@ namespace SharpForth
 
                     switch (Forth.A2M(addr))
                     {
-                        case 0:
+                        case Forth.MEM_DEF:
                             v.iVal = Forth.Dictionary[Forth.A2I(addr)].Definition[Forth.A2D(addr)];
                             Forth.DoOutput("{0}", (char)v[addr % 4]);
                             break;
-                        case int.MinValue:
+                        case Forth.MEM_PRM:
                             Forth.DoOutput("MemoryType 1 Not Implemented", false);
                             break;
-                        case 1073741824:
+                        case Forth.MEM_RSP:
                             Forth.DoOutput("MemoryType 2 Not Implemented", false);
                             break;
-                        case -1073741824:
+                        case Forth.MEM_WRD:
                             Forth.DoOutput("{0}", Forth.STRING_BUFFER[Forth.A2A(addr)]);
                             break;
                     }
@@ -327,18 +327,18 @@ namespace SharpForth
 
                 switch (Forth.A2M(a_addr))
                 {
-                    case 0:
+                    case Forth.MEM_DEF:
                         Int32ByteUnion bytes = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(a_addr)].Definition[Forth.A2D(a_addr)]);
                         bytes[a_addr % 4] = (byte)c;
                         Forth.Dictionary[Forth.A2I(a_addr)].Definition[Forth.A2D(a_addr)] = bytes.iVal;
                         break;
-                    case 1073741824:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case int.MinValue:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case -1073741824:
+                    case Forth.MEM_WRD:
                         Forth.STRING_BUFFER[Forth.A2A(a_addr)] = (char)c;
                         break;
                 }
@@ -353,16 +353,16 @@ namespace SharpForth
 
                 switch (Forth.A2M(a_addr))
                 {
-                    case 0:
+                    case Forth.MEM_DEF:
                         Forth.PUSH_P_STACK(new Int32ByteUnion(Forth.Dictionary[Forth.A2I(a_addr)].Definition[Forth.A2D(a_addr)])[a_addr % 4]);
                         break;
-                    case 1073741824:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case int.MinValue:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case -1073741824:
+                    case Forth.MEM_WRD:
                         Forth.PUSH_P_STACK(Forth.STRING_BUFFER[Forth.A2A(a_addr)]);
                         break;
                 }
@@ -399,18 +399,18 @@ namespace SharpForth
                 {
                     switch (Forth.A2M(c_addr))
                     {
-                        case 0:
+                        case Forth.MEM_DEF:
                             Int32ByteUnion bytes = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(c_addr)].Definition[Forth.A2D(c_addr)]);
                             bytes[c_addr % 4] = (byte)c;
                             Forth.Dictionary[Forth.A2I(c_addr)].Definition[Forth.A2D(c_addr)] = bytes.iVal;
                             break;
-                        case 1073741824:
+                        case Forth.MEM_RSP:
                             Forth.DoOutput("MemoryType 1 Not Implemented", false);
                             break;
-                        case int.MinValue:
+                        case Forth.MEM_PRM:
                             Forth.DoOutput("MemoryType 2 Not Implemented", false);
                             break;
-                        case -1073741824:
+                        case Forth.MEM_WRD:
                             Forth.STRING_BUFFER[Forth.A2A(c_addr)] = (char)c;
                             break;
                     }
@@ -430,17 +430,17 @@ namespace SharpForth
 
                 switch (Forth.A2M(c_addr))
                 {
-                    case 0:
+                    case Forth.MEM_DEF:
                         c = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(c_addr)].Definition[Forth.A2D(c_addr)])[c_addr % 4];
                         c_addr++;
                         break;
-                    case 1073741824:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case int.MinValue:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case -1073741824:
+                    case Forth.MEM_WRD:
                         c = (byte)Forth.STRING_BUFFER[Forth.A2A(c_addr)];
                         c_addr++;
                         break;
@@ -471,35 +471,35 @@ namespace SharpForth
 
                     switch (Forth.A2M(addr1))
                     {
-                        case 0:
+                        case Forth.MEM_DEF:
                             Int32ByteUnion bytes = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(addr1)].Definition[Forth.A2D(addr1)]);
                             c = bytes[addr1 % 4];
                             break;
-                        case 1073741824:
+                        case Forth.MEM_RSP:
                             Forth.DoOutput("MemoryType 1 Not Implemented", false);
                             break;
-                        case int.MinValue:
+                        case Forth.MEM_PRM:
                             Forth.DoOutput("MemoryType 2 Not Implemented", false);
                             break;
-                        case -1073741824:
+                        case Forth.MEM_WRD:
                             c = (byte)Forth.STRING_BUFFER[Forth.A2A(addr1)];
                             break;
                     }
 
                     switch (Forth.A2M(addr2))
                     {
-                        case 0:
+                        case Forth.MEM_DEF:
                             Int32ByteUnion bytes = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(addr2)].Definition[Forth.A2D(addr2)]);
                             bytes[addr2 % 4] = c;
                             Forth.Dictionary[Forth.A2I(addr2)].Definition[Forth.A2D(addr2)] = bytes.iVal;
                             break;
-                        case 1073741824:
+                        case Forth.MEM_RSP:
                             Forth.DoOutput("MemoryType 1 Not Implemented", false);
                             break;
-                        case int.MinValue:
+                        case Forth.MEM_PRM:
                             Forth.DoOutput("MemoryType 2 Not Implemented", false);
                             break;
-                        case -1073741824:
+                        case Forth.MEM_WRD:
                             Forth.STRING_BUFFER[Forth.A2A(addr2)] = (char)c;
                             break;
                     }

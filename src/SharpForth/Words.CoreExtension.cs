@@ -387,25 +387,24 @@ namespace SharpForth
                     {
                         break;
                     }
-                    int foo = Forth.A2M(Address);
-                    switch (foo)
+                    switch (Forth.A2M(Address))
                     {
                         // Memory Type 0x0
-                        case (int)0x0000_0000:
+                        case Forth.MEM_DEF:
                             Int32ByteUnion _byte = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(Address)].Definition[Forth.A2D(Address)]);
                             _byte[Address % sizeof(int)] = (byte)res;
                             Forth.Dictionary[Forth.A2I(Address)].Definition[Forth.A2D(Address)] = _byte.iVal;
                             break;
                         // Memory Type 0x1
-                        case (int)0x4000_0000:
+                        case Forth.MEM_RSP:
                             Forth.DoOutput($"MemoryType 1 Not Implemented", false);
                             break;
                         // Memory Type 0x2
-                        case unchecked((int)0x8000_0000):
+                        case Forth.MEM_PRM:
                             Forth.DoOutput($"MemoryType 2 Not Implemented", false);
                             break;
                         // Memory Type 0x3
-                        case unchecked((int)0xC000_0000):
+                        case Forth.MEM_WRD:
                             Forth.STRING_BUFFER[Forth.A2A(Address)] = res;
                             break;
                     }

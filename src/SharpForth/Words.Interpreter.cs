@@ -151,16 +151,16 @@ namespace SharpForth
         int mType = Forth.A2M(addr);
         switch (mType)
         {
-          case 0:
+          case Forth.MEM_DEF:
             Forth.Dictionary[Forth.A2I(addr)].Definition[Forth.A2D(addr)] -= value;
             break;
-          case 1073741824:
+          case Forth.MEM_RSP:
             Forth.DoOutput("MemoryType 1 Not Implemented", false);
             break;
-          case int.MinValue:
+          case Forth.MEM_PRM:
             Forth.DoOutput("MemoryType 2 Not Implemented", false);
             break;
-          case -1073741824:
+          case Forth.MEM_WRD:
             {
               int bPos = Forth.A2A(addr);
               Forth.STRING_BUFFER[bPos] -= (char)value;
@@ -634,7 +634,7 @@ namespace SharpForth
 
         switch (mType)
         {
-          case 0: // Execution Addressing
+          case Forth.MEM_DEF: // Execution Addressing
             {
               res1 =
                 new Int32ByteUnion(Forth.Dictionary[Forth.A2I(addr1)].Definition[Forth.A2D(addr1)])
@@ -643,21 +643,21 @@ namespace SharpForth
 
             break;
 
-          case 1073741824:
+          case Forth.MEM_RSP:
             {
               Forth.DoOutput("MemoryType 1 Not Implemented", false);
             }
 
             break;
 
-          case int.MinValue:
+          case Forth.MEM_PRM:
             {
               Forth.DoOutput("MemoryType 2 Not Implemented", false);
             }
 
             break;
 
-          case -1073741824:
+          case Forth.MEM_WRD:
             {
               res1 = (byte)Forth.STRING_BUFFER[Forth.A2A(addr1)];
             }
@@ -669,7 +669,7 @@ namespace SharpForth
 
         switch (mType)
         {
-          case 0: // Execution Addressing
+          case Forth.MEM_DEF: // Execution Addressing
             {
               Int32ByteUnion us = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(addr2)].Definition[Forth.A2D(addr2)]);
               us[addr2 % 4] = res1;
@@ -678,21 +678,21 @@ namespace SharpForth
 
             break;
 
-          case 1073741824:
+          case Forth.MEM_RSP:
             {
               Forth.DoOutput("MemoryType 1 Not Implemented", false);
             }
 
             break;
 
-          case int.MinValue:
+          case Forth.MEM_PRM:
             {
               Forth.DoOutput("MemoryType 2 Not Implemented", false);
             }
 
             break;
 
-          case -1073741824:
+          case Forth.MEM_WRD:
             {
               Forth.STRING_BUFFER[Forth.A2A(addr2)] = (char)res1;
             }

@@ -570,16 +570,16 @@ namespace SharpForth
                 int value = Forth.POP_P_STACK();
                 switch (Forth.A2M(addr))
                 {
-                    case 0: // Compiled Memory
+                    case Forth.MEM_DEF: // Compiled Memory
                         Forth.Dictionary[Forth.A2I(addr)].Definition[Forth.A2D(addr)] = value;
                         break;
-                    case 0x40000000:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case int.MinValue:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case -0x40000000: // String Memory
+                    case Forth.MEM_WRD: // String Memory
                         Forth.STRING_BUFFER[Forth.A2A(addr)] = (char)(value);
                         break;
                 }
@@ -595,16 +595,16 @@ namespace SharpForth
                 int val = 0;
                 switch (Forth.A2M(addr))
                 {
-                    case 0: // Compiled Memory
+                    case Forth.MEM_DEF: // Compiled Memory
                         val = Forth.Dictionary[Forth.A2I(addr)].Definition[Forth.A2D(addr)];
                         break;
-                    case 0x40000000:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case int.MinValue:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case -0x40000000: // String Memory
+                    case Forth.MEM_WRD: // String Memory
                         val = Forth.STRING_BUFFER[Forth.A2A(addr)];
                         break;
                 }
@@ -621,16 +621,16 @@ namespace SharpForth
                 int val = Forth.POP_P_STACK();
                 switch (Forth.A2M(addr))
                 {
-                    case 0: // Compiled Memory
+                    case Forth.MEM_DEF: // Compiled Memory
                         Forth.Dictionary[Forth.A2I(addr)].Definition[Forth.A2D(addr)] += val;
                         break;
-                    case 0x40000000:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case int.MinValue:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case -0x40000000: // String Memory
+                    case Forth.MEM_WRD: // String Memory
                         Forth.STRING_BUFFER[Forth.A2A(addr)] += (char)(val);
                         break;
                 }

@@ -244,16 +244,16 @@ namespace SharpForth
                    int address = a1 + i;
                    switch (Forth.A2M(address))
                    {
-                       case MemoryType.NONE:
+                       case Forth.MEM_DEF:
                            c = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(address)].Definition[Forth.A2D(address)])[address % 4];
                            break;
-                       case MemoryType.DICT:
+                       case Forth.MEM_RSP:
                            Forth.DoOutput("MemoryType 1 Not Implemented", false);
                            return;
-                       case MemoryType.HOLD:
+                       case Forth.MEM_PRM:
                            Forth.DoOutput("MemoryType 2 Not Implemented", false);
                            return;
-                       case MemoryType.BUFFER:
+                       case Forth.MEM_WRD:
                            c = (byte)Forth.STRING_BUFFER[Forth.A2A(address)];
                            break;
                    }
@@ -261,20 +261,20 @@ namespace SharpForth
                    address = a2 + i;
                    switch (Forth.A2M(address))
                    {
-                       case MemoryType.NONE:
+                       case Forth.MEM_DEF:
                            {
                                var tmp = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(address)].Definition[Forth.A2D(address)]);
                                tmp[address % 4] = c;
                                Forth.Dictionary[Forth.A2I(address)].Definition[Forth.A2D(address)] = tmp.iVal;
                            }
                            break;
-                       case MemoryType.DICT:
+                       case Forth.MEM_RSP:
                            Forth.DoOutput("MemoryType 1 Not Implemented", false);
                            return;
-                       case MemoryType.HOLD:
+                       case Forth.MEM_PRM:
                            Forth.DoOutput("MemoryType 2 Not Implemented", false);
                            return;
-                       case MemoryType.BUFFER:
+                       case Forth.MEM_WRD:
                            Forth.STRING_BUFFER[Forth.A2A(address)] = (char)c;
                            break;
                    }
@@ -426,17 +426,17 @@ namespace SharpForth
 
                    switch (Forth.A2M(a))
                    {
-                       case MemoryType.NONE:
+                       case Forth.MEM_DEF:
                            c.iVal = Forth.Dictionary[Forth.A2I(a)].Definition[Forth.A2D(a)];
                            b = c[a % 4];
                            break;
-                       case MemoryType.DICT:
+                       case Forth.MEM_RSP:
                            Forth.DoOutput("MemoryType 1 Not Implemented", false);
                            break;
-                       case MemoryType.HOLD:
+                       case Forth.MEM_PRM:
                            Forth.DoOutput("MemoryType 2 Not Implemented", false);
                            break;
-                       case MemoryType.BUFFER:
+                       case Forth.MEM_WRD:
                            b = (byte)Forth.STRING_BUFFER[Forth.A2A(a)];
                            break;
                    }
@@ -542,16 +542,16 @@ namespace SharpForth
                 var n = Forth.POP_P_STACK();
                 switch (Forth.A2M(a))
                 {
-                    case MemoryType.NONE:
+                    case Forth.MEM_DEF:
                         Forth.Dictionary[Forth.A2I(a)].Definition[Forth.A2D(a)] -= n;
                         break;
-                    case MemoryType.DICT:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case MemoryType.HOLD:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case MemoryType.BUFFER:
+                    case Forth.MEM_WRD:
                         Forth.STRING_BUFFER[Forth.A2A(a)] -= (char)n;
                         break;
                 }
@@ -876,35 +876,35 @@ namespace SharpForth
 
             switch (Forth.A2M(i))
             {
-                case MemoryType.NONE:
+                case Forth.MEM_DEF:
                     Int32ByteUnion k = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(i)].Definition[Forth.A2D(i)]);
                     v = k[i % 4];
                     break;
-                case MemoryType.DICT:
+                case Forth.MEM_RSP:
                     Forth.DoOutput("MemoryType 1 Not Implemented", false);
                     break;
-                case MemoryType.HOLD:
+                case Forth.MEM_PRM:
                     Forth.DoOutput("MemoryType 2 Not Implemented", false);
                     break;
-                case MemoryType.BUFFER:
+                case Forth.MEM_WRD:
                     v = (byte)Forth.STRING_BUFFER[Forth.A2A(i)];
                     break;
             }
 
             switch (Forth.A2M(j))
             {
-                case MemoryType.NONE:
+                case Forth.MEM_DEF:
                     Int32ByteUnion j1 = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(j)].Definition[Forth.A2D(j)]);
                     j1[j % 4] = v;
                     Forth.Dictionary[Forth.A2I(j)].Definition[Forth.A2D(j)] = j1.iVal;
                     break;
-                case MemoryType.DICT:
+                case Forth.MEM_RSP:
                     Forth.DoOutput("MemoryType 1 Not Implemented", false);
                     break;
-                case MemoryType.HOLD:
+                case Forth.MEM_PRM:
                     Forth.DoOutput("MemoryType 2 Not Implemented", false);
                     break;
-                case MemoryType.BUFFER:
+                case Forth.MEM_WRD:
                     Forth.STRING_BUFFER[Forth.A2A(j)] = (char)v;
                     break;
             }
@@ -1788,16 +1788,16 @@ namespace SharpForth
                 int x = Forth.POP_P_STACK();
                 switch (Forth.A2M(u))
                 {
-                    case MemoryType.NONE:
+                    case Forth.MEM_DEF:
                         Forth.Dictionary[Forth.A2I(u)].Definition[Forth.A2D(u)] = x;
                         break;
-                    case MemoryType.DICT:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case MemoryType.HOLD:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case MemoryType.BUFFER:
+                    case Forth.MEM_WRD:
                         Forth.STRING_BUFFER[Forth.A2A(u)] = (char)x;
                         break;
                 }
@@ -1812,16 +1812,16 @@ namespace SharpForth
                 int r = 0;
                 switch (Forth.A2M(u))
                 {
-                    case MemoryType.NONE:
+                    case Forth.MEM_DEF:
                         r = Forth.Dictionary[Forth.A2I(u)].Definition[Forth.A2D(u)];
                         break;
-                    case MemoryType.DICT:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case MemoryType.HOLD:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case MemoryType.BUFFER:
+                    case Forth.MEM_WRD:
                         r = Forth.STRING_BUFFER[Forth.A2A(u)];
                         break;
                 }
@@ -1837,16 +1837,16 @@ namespace SharpForth
                 int x = Forth.POP_P_STACK();
                 switch (Forth.A2M(u))
                 {
-                    case MemoryType.NONE:
+                    case Forth.MEM_DEF:
                         Forth.Dictionary[Forth.A2I(u)].Definition[Forth.A2D(u)] += x;
                         break;
-                    case MemoryType.DICT:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case MemoryType.HOLD:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case MemoryType.BUFFER:
+                    case Forth.MEM_WRD:
                         Forth.STRING_BUFFER[Forth.A2A(u)] += (char)x;
                         break;
                 }
@@ -2109,17 +2109,17 @@ namespace SharpForth
                 int a2 = A1 + i;
                 switch (Forth.A2M(a2))
                 {
-                    case MemoryType.NONE:
+                    case Forth.MEM_DEF:
                         c1.iVal = Forth.Dictionary[Forth.A2I(a2)].Definition[Forth.A2D(a2)];
                         Forth.DoOutput("{0}", (char)c1[a2 % 4]);
                         break;
-                    case MemoryType.DICT:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case MemoryType.HOLD:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case MemoryType.BUFFER:
+                    case Forth.MEM_WRD:
                         Forth.DoOutput("{0}", Forth.STRING_BUFFER[Forth.A2A(a2)]);
                         break;
                 }
@@ -2351,18 +2351,18 @@ namespace SharpForth
             int j = Forth.POP_P_STACK();
             switch (Forth.A2M(i))
             {
-                case MemoryType.NONE:
+                case Forth.MEM_DEF:
                     var tmp = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(i)].Definition[Forth.A2D(i)]);
                     tmp[i % 4] = (byte)j;
                     Forth.Dictionary[Forth.A2I(i)].Definition[Forth.A2D(i)] = tmp.iVal;
                     break;
-                case MemoryType.DICT:
+                case Forth.MEM_RSP:
                     Forth.DoOutput("MemoryType 1 Not Implemented", false);
                     break;
-                case MemoryType.HOLD:
+                case Forth.MEM_PRM:
                     Forth.DoOutput("MemoryType 2 Not Implemented", false);
                     break;
-                case MemoryType.BUFFER:
+                case Forth.MEM_WRD:
                     Forth.STRING_BUFFER[Forth.A2A(i)] = (char)j;
                     break;
             }
@@ -2375,16 +2375,16 @@ namespace SharpForth
             int u = Forth.POP_P_STACK();
             switch (Forth.A2M(u))
             {
-                case MemoryType.NONE:
+                case Forth.MEM_DEF:
                     Forth.PUSH_P_STACK(new Int32ByteUnion(Forth.Dictionary[Forth.A2I(u)].Definition[Forth.A2D(u)])[u % 4]);
                     break;
-                case MemoryType.DICT:
+                case Forth.MEM_RSP:
                     Forth.DoOutput("MemoryType 1 Not Implemented", false);
                     break;
-                case MemoryType.HOLD:
+                case Forth.MEM_PRM:
                     Forth.DoOutput("MemoryType 2 Not Implemented", false);
                     break;
-                case MemoryType.BUFFER:
+                case Forth.MEM_WRD:
                     Forth.PUSH_P_STACK(Forth.STRING_BUFFER[Forth.A2A(u)]);
                     break;
             }
@@ -2416,18 +2416,18 @@ namespace SharpForth
             {
                 switch (Forth.A2M(x))
                 {
-                    case MemoryType.NONE:
+                    case Forth.MEM_DEF:
                         var tmp = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(x)].Definition[Forth.A2D(x)]);
                         tmp[x % 4] = (byte)c;
                         Forth.Dictionary[Forth.A2I(x)].Definition[Forth.A2D(x)] = tmp.iVal;
                         break;
-                    case MemoryType.DICT:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case MemoryType.HOLD:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case MemoryType.BUFFER:
+                    case Forth.MEM_WRD:
                         Forth.STRING_BUFFER[Forth.A2A(x)] = (char)c;
                         break;
                 }
@@ -2444,17 +2444,17 @@ namespace SharpForth
             int c = 0;
             switch (Forth.A2M(a))
             {
-                case MemoryType.NONE:
+                case Forth.MEM_DEF:
                     c = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(a)].Definition[Forth.A2D(a)])[a % 4];
                     a++;
                     break;
-                case MemoryType.DICT:
+                case Forth.MEM_RSP:
                     Forth.DoOutput("MemoryType 1 Not Implemented", false);
                     break;
-                case MemoryType.HOLD:
+                case Forth.MEM_PRM:
                     Forth.DoOutput("MemoryType 2 Not Implemented", false);
                     break;
-                case MemoryType.BUFFER:
+                case Forth.MEM_WRD:
                     c = (byte)Forth.STRING_BUFFER[Forth.A2A(a)];
                     a++;
                     break;
@@ -2482,35 +2482,35 @@ namespace SharpForth
                 byte c = 0;
                 switch (Forth.A2M(a1))
                 {
-                    case MemoryType.NONE:
+                    case Forth.MEM_DEF:
                         Int32ByteUnion tmp = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(a1)].Definition[Forth.A2D(a1)]);
                         c = tmp[a1 % 4];
                         break;
-                    case MemoryType.DICT:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case MemoryType.HOLD:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case MemoryType.BUFFER:
+                    case Forth.MEM_WRD:
                         c = (byte)Forth.STRING_BUFFER[Forth.A2A(a1)];
                         break;
                 }
 
                 switch (Forth.A2M(a2))
                 {
-                    case MemoryType.NONE:
+                    case Forth.MEM_DEF:
                         var j1 = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(a2)].Definition[Forth.A2D(a2)]);
                         j1[a2 % 4] = c;
                         Forth.Dictionary[Forth.A2I(a2)].Definition[Forth.A2D(a2)] = j1.iVal;
                         break;
-                    case MemoryType.DICT:
+                    case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
                         break;
-                    case MemoryType.HOLD:
+                    case Forth.MEM_PRM:
                         Forth.DoOutput("MemoryType 2 Not Implemented", false);
                         break;
-                    case MemoryType.BUFFER:
+                    case Forth.MEM_WRD:
                         Forth.STRING_BUFFER[Forth.A2A(a2)] = (char)c;
                         break;
                 }
@@ -3133,18 +3133,18 @@ namespace SharpForth
 
                           switch (Forth.A2M(u2))
                           {
-                              case MemoryType.NONE:
+                              case Forth.MEM_DEF:
                                   Int32ByteUnion tmp = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(u2)].Definition[Forth.A2D(u2)]);
                                   tmp[u2 % 4] = (byte)c;
                                   Forth.Dictionary[Forth.A2I(u2)].Definition[Forth.A2D(u2)] = tmp.iVal;
                                   break;
-                              case MemoryType.DICT:
+                              case Forth.MEM_RSP:
                                   Forth.DoOutput("MemoryType 1 Not Implemented", false);
                                   break;
-                              case MemoryType.HOLD:
+                              case Forth.MEM_PRM:
                                   Forth.DoOutput("MemoryType 2 Not Implemented", false);
                                   break;
-                              case MemoryType.BUFFER:
+                              case Forth.MEM_WRD:
                                   Forth.STRING_BUFFER[Forth.A2A(u2)] = c;
                                   break;
                           }
