@@ -339,7 +339,7 @@ namespace SharpForth
       {
         foreach (DictionaryEntry entry in Dictionary.ToArray().Reverse())
           {
-            if ((entry.Flags & 32) != 32)
+            if ((entry.Flags & FORTH_HIDDEN_MASK) != FORTH_HIDDEN_MASK)
               {
                 DoOutput(string.Format("{0} ", (string.IsNullOrEmpty(entry.Name)) ? "{noname}" : entry.Name), false);
               }

@@ -1309,6 +1309,6 @@ namespace SharpForth
         [Depends("ALLOT")]
         [Syntax("( -- c-addr )")]
         internal static string PAD =
-"CREATE PAD " + 1024 + " CHARS ALLOT\n";
+"CREATE PAD " + Forth.PAD_SIZE + " CHARS ALLOT\n";
     }
 }

@@ -692,7 +692,7 @@ namespace SharpForth
                     Forth.STRING_BUFFER.Add(tempChar);
                 }
 
-                Forth.PUSH_P_STACK(c_addr | -1073741824);
+                Forth.PUSH_P_STACK(c_addr | Forth.MEM_WRD);
                 Forth.PUSH_P_STACK(Forth.STRING_BUFFER.Count - c_addr);
             })));
 

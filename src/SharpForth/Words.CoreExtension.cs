@@ -47,7 +47,7 @@ namespace SharpForth
             }
             else if (query.Equals("/PAD"))
             {
-                Forth.PUSH_P_STACK((int)1024);
+                Forth.PUSH_P_STACK(Forth.PAD_SIZE);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (query.Equals("ADDRESS-UNITS-BITS"))
@@ -459,7 +459,7 @@ namespace SharpForth
                 }
                 while (tc != c);
             }
-            Forth.PARAM_STACK.Push(_ptr | unchecked((int)0xC000_0000));
+            Forth.PARAM_STACK.Push(_ptr | Forth.MEM_WRD);
             Forth.PARAM_STACK.Push(Forth.STRING_BUFFER.Count - _ptr);
             Forth.NEXT();
             return;

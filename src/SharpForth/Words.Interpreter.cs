@@ -390,7 +390,7 @@ namespace SharpForth
 
             case 1: // Compile mode:
               {
-                if ((Forth.Dictionary[Forth.A2I(did)].Flags & 128)
+                if ((Forth.Dictionary[Forth.A2I(did)].Flags & DictionaryEntry.F_IMMED)
                     == 128)
                 {
                   Forth.Dictionary[Forth.A2I(did)].Invoke();

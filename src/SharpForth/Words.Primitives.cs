@@ -775,7 +775,7 @@ namespace SharpForth
                     Forth.STRING_BUFFER.Add(c);
                     c = Forth.DoInputChar(true);
                 }
-                Forth.PARAM_STACK.Push(addr | -0x40000000);
+                Forth.PARAM_STACK.Push(addr | Forth.MEM_WRD);
                 Forth.PARAM_STACK.Push(Forth.STRING_BUFFER.Count - addr);
                 Forth.NEXT();
             })

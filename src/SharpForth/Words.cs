@@ -1995,7 +1995,7 @@ namespace SharpForth
                           ch = Forth.DoInputChar(true);
                       }
 
-                      Forth.PARAM_STACK.Push(St | unchecked((int)0xC0000000));
+                      Forth.PARAM_STACK.Push(St | Forth.MEM_WRD);
                       Forth.PARAM_STACK.Push(Forth.STRING_BUFFER.Count - St);
                       Forth.NEXT();
                   }));
@@ -2669,7 +2669,7 @@ namespace SharpForth
                 Forth.STRING_BUFFER.Add(c);
             }
 
-            Forth.PUSH_P_STACK(St | unchecked((int)0xC0000000));
+            Forth.PUSH_P_STACK(St | Forth.MEM_WRD);
             Forth.PUSH_P_STACK(Forth.STRING_BUFFER.Count - St);
         }));
 
@@ -2782,7 +2782,7 @@ namespace SharpForth
             }
             else if (q.Equals("/PAD"))
             {
-                Forth.PUSH_P_STACK(1024);
+                Forth.PUSH_P_STACK(Forth.PAD_SIZE);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (q.Equals("ADDRESS-UNITS-BITS"))
@@ -3207,7 +3207,7 @@ namespace SharpForth
                    }
                }
 
-               Forth.PARAM_STACK.Push(St | unchecked((int)0xC0000000));
+               Forth.PARAM_STACK.Push(St | Forth.MEM_WRD);
                Forth.PARAM_STACK.Push(Forth.STRING_BUFFER.Count - St);
                Forth.NEXT();
            }));
