@@ -354,11 +354,11 @@ namespace SharpForth
       {
         switch (Forth.STATE)
           {
-            case 0:
+            case IMMEDIATE_MODE:
               WORD.Value.Invoke();
               FIND.Value.Invoke();
               break;
-            case 1:
+            case COMPILE_MODE:
               Debug.Print($"{ErrorMarker}SEE delegate in COMPILE_MODE");
               break;
           }

@@ -116,7 +116,7 @@ namespace SharpForth
 
                 switch (Forth.STATE)
                 {
-                    case 1:
+                    case Forth.COMPILE_MODE:
                         // code field
                         Forth.Dictionary[Forth.Dictionary.Count - 1].Definition.Add(Forth.Locate("LITSTRING"));
 
@@ -160,7 +160,7 @@ namespace SharpForth
                             
                         break;
 
-                    case 0:
+                    case Forth.IMMEDIATE_MODE:
                         // new dictionary with empty code
                         Forth.Dictionary.Add(new DictionaryEntry("{noname}", 32));
 
@@ -636,7 +636,7 @@ namespace SharpForth
         public static Lazy<DictionaryEntry> DOES = new Lazy<DictionaryEntry>(() => new DictionaryEntry("DOES>", 0,
             new DictionaryEntry.DictionaryEntryDelegate((e) =>
             {
-                if (Forth.STATE == 1)
+                if (Forth.STATE == Forth.COMPILE_MODE)
                 {
                     Forth.Dictionary.Last().Definition.Add(Forth.Locate("DODOES"));
                 }

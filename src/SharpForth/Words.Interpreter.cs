@@ -384,11 +384,11 @@ namespace SharpForth
           //// We found the word in the dictionary
           switch (Forth.STATE)
           {
-            case 0: // Interpreting mode
+            case Forth.IMMEDIATE_MODE: // Interpreting mode
               Forth.Dictionary[Forth.A2I(did)].Invoke();
               break;
 
-            case 1: // Compile mode:
+            case Forth.COMPILE_MODE: // Compile mode:
               {
                 if ((Forth.Dictionary[Forth.A2I(did)].Flags & DictionaryEntry.F_IMMED)
                     == 128)
@@ -411,7 +411,7 @@ namespace SharpForth
           int number;
           switch (Forth.STATE)
           {
-            case 0:
+            case Forth.IMMEDIATE_MODE:
               {
                 try
                 {
@@ -439,7 +439,7 @@ namespace SharpForth
 
               break;
 
-            case 1:
+            case Forth.COMPILE_MODE:
               {
                 Forth.PARAM_STACK.Push(
                   Forth.Locate("LIT")); // Insert the LIT
@@ -571,7 +571,7 @@ namespace SharpForth
         int addr = Forth.POP_P_STACK();
         switch (Forth.STATE)
         {
-          case 1: // Compiling mode (generate instructions to access the variable):
+          case Forth.COMPILE_MODE: // Compiling mode (generate instructions to access the variable):
             {
               Forth.Dictionary[Forth.A2I(Forth.LATEST)].Definition.Add(
                 Forth.Locate("LIT"));
@@ -582,7 +582,7 @@ namespace SharpForth
 
             break;
 
-          case 0: // Interpreting mode:
+          case Forth.IMMEDIATE_MODE: // Interpreting mode:
             {
               Forth.Dictionary[Forth.A2I(addr)].Definition[2] += Forth.POP_P_STACK();
             }

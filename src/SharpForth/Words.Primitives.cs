@@ -831,7 +831,7 @@ namespace SharpForth
         (
             () => new DictionaryEntry("[", DictionaryEntry.IMMEDIATE, (DictionaryEntry e) =>
             {
-                Forth.STATE = 0;
+                Forth.STATE = Forth.IMMEDIATE_MODE;
                 Forth.NEXT();
             })
         );
@@ -840,7 +840,7 @@ namespace SharpForth
         (
             () => new DictionaryEntry("]", DictionaryEntry.NONE, (DictionaryEntry e) =>
             {
-                Forth.STATE = 1;
+                Forth.STATE = Forth.COMPILE_MODE;
                 Forth.NEXT();
             })
         );
@@ -853,11 +853,11 @@ namespace SharpForth
                 Words.FIND.Value.Invoke();
                 switch (Forth.STATE)
                 {
-                    case 1: // Compile
+                    case Forth.COMPILE_MODE: // Compile
                         Forth.Dictionary.Last().Definition.Add(Forth.Locate("LIT"));
                         Forth.Dictionary.Last().Definition.Add(Forth.POP_P_STACK());
                         break;
-                    case 0: // Interpret
+                    case Forth.IMMEDIATE_MODE: // Interpret
                         Forth.PARAM_STACK.Push(Forth.PARAM_STACK.Pop());
                         break;
                 }

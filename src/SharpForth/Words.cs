@@ -343,10 +343,10 @@ namespace SharpForth
            {
                switch (Forth.STATE)
                {
-                   case 1:
+                   case Forth.COMPILE_MODE:
                        System.Diagnostics.Debug.Print(Forth.ErrorMarker + "SEE delegate in COMPILE_MODE");
                        break;
-                   case 0:
+                   case Forth.IMMEDIATE_MODE:
                        WORD.Value.Invoke();
                        FIND.Value.Invoke();
                        break;
@@ -709,11 +709,11 @@ namespace SharpForth
                {
                    switch (Forth.STATE)
                    {
-                       case 0:
+                       case Forth.IMMEDIATE_MODE:
                            // In interpret mode the word is immediately executed
                            Forth.Dictionary[Forth.A2I(i)].Invoke();
                            break;
-                       case 1:
+                       case Forth.COMPILE_MODE:
                            if ((Forth.Dictionary[Forth.A2I(i)].Flags & DictionaryEntry.F_IMMED) == DictionaryEntry.F_IMMED)
                            {
                                Forth.Dictionary[Forth.A2I(i)].Invoke();
@@ -734,7 +734,7 @@ namespace SharpForth
                    int tmpz;
                    switch (Forth.STATE)
                    {
-                       case 0:
+                       case Forth.IMMEDIATE_MODE:
                            try
                            {
                                int r1 = Forth.BaseToDecimal(s, Forth.BASE, out tmpz);
@@ -752,7 +752,7 @@ namespace SharpForth
                            }
 
                            break;
-                       case 1:
+                       case Forth.COMPILE_MODE:
                            Forth.PARAM_STACK.Push(Forth.Locate("LIT"));
                            COMMA.Value.Invoke();
                            int r2 = Forth.BaseToDecimal(s, Forth.BASE, out tmpz);
@@ -839,12 +839,12 @@ namespace SharpForth
                int i = Forth.POP_P_STACK();
                switch (Forth.STATE)
                {
-                   case 1:
+                   case Forth.COMPILE_MODE:
                        Forth.Dictionary[Forth.A2I(Forth.LATEST)].Definition.Add(Forth.Locate("LIT"));
                        Forth.Dictionary[Forth.A2I(Forth.LATEST)].Definition.Add(i + 8);
                        Forth.Dictionary[Forth.A2I(Forth.LATEST)].Definition.Add(Forth.Locate("+!"));
                        break;
-                   case 0:
+                   case Forth.IMMEDIATE_MODE:
                        Forth.Dictionary[Forth.A2I(i)].Definition[2] += Forth.POP_P_STACK();
                        break;
                }
@@ -2042,14 +2042,14 @@ namespace SharpForth
         private static readonly Lazy<DictionaryEntry> LBRAC = new Lazy<DictionaryEntry>(() =>
             new DictionaryEntry("[", DictionaryEntry.F_IMMED, delegate (DictionaryEntry e)
             {
-                Forth.STATE = 0;
+                Forth.STATE = Forth.IMMEDIATE_MODE;
                 Forth.NEXT();
             })); // IMMEDIATE - switches to interpret mode
 
         private static readonly Lazy<DictionaryEntry> RBRAC = new Lazy<DictionaryEntry>(() =>
             new DictionaryEntry("]", 0x00, delegate (DictionaryEntry e)
             {
-                Forth.STATE = 1;
+                Forth.STATE = Forth.COMPILE_MODE;
                 Forth.NEXT();
             })); // switches to compile mode
 
@@ -2059,11 +2059,11 @@ namespace SharpForth
             FIND.Value.Invoke();
             switch (Forth.STATE)
             {
-                case 1:
+                case Forth.COMPILE_MODE:
                     Forth.Dictionary.Last().Definition.Add(Forth.Locate("LIT"));
                     Forth.Dictionary.Last().Definition.Add(Forth.POP_P_STACK());
                     break;
-                case 0:
+                case Forth.IMMEDIATE_MODE:
                     Forth.PARAM_STACK.Push(Forth.PARAM_STACK.Pop());
                     break;
             }
@@ -2182,7 +2182,7 @@ namespace SharpForth
         {
             switch (Forth.STATE)
             {
-                case 1:
+                case Forth.COMPILE_MODE:
                     Forth.Dictionary[Forth.Dictionary.Count - 1].Definition.Add(Forth.Locate("LITSTRING"));
                     int t = Forth.Dictionary.Last().Definition.Count;
                     Forth.Dictionary.Last().Definition.Add(0);
@@ -2214,7 +2214,7 @@ namespace SharpForth
 
                     Forth.Dictionary.Last().Definition[t] = j;
                     break;
-                case 0:
+                case Forth.IMMEDIATE_MODE:
                     Forth.Dictionary.Add(new DictionaryEntry("{noname}", DictionaryEntry.F_HIDDEN));
 
                     Forth.Dictionary.Last().Definition.Add(Forth.Locate("DOCOL"));
@@ -2620,7 +2620,7 @@ namespace SharpForth
 
         internal static readonly Lazy<DictionaryEntry> DOES = new Lazy<DictionaryEntry>(() => new DictionaryEntry("DOES>", 0x00, delegate (DictionaryEntry e)
         {
-            if (Forth.STATE == 1)
+            if (Forth.STATE == Forth.COMPILE_MODE)
             {
                 Forth.Dictionary.Last().Definition.Add(Forth.Locate("DODOES"));
             }
@@ -2927,7 +2927,7 @@ namespace SharpForth
         {
             switch (Forth.STATE)
             {
-                case 1:
+                case Forth.COMPILE_MODE:
                     Forth.FindHidden = true;
                     Forth.Dictionary[Forth.Dictionary.Count - 1].Definition.Add(Forth.Locate("(ABORT\")"));
                     Forth.FindHidden = false;
@@ -2962,7 +2962,7 @@ namespace SharpForth
 
                     Forth.Dictionary.Last().Definition[t1] = j1;
                     break;
-                case 0:
+                case Forth.IMMEDIATE_MODE:
                     int a = Forth.POP_P_STACK();
                     string str1 = string.Empty;
                     char c;
@@ -3032,12 +3032,12 @@ namespace SharpForth
                 int v = Forth.POP_P_STACK();
                 switch (Forth.STATE)
                 {
-                    case 1:
+                    case Forth.COMPILE_MODE:
                         Forth.Dictionary[Forth.A2I(Forth.LATEST)].Definition.Add(Forth.Locate("LIT"));
                         Forth.Dictionary[Forth.A2I(Forth.LATEST)].Definition.Add(v + 8);
                         Forth.Dictionary[Forth.A2I(Forth.LATEST)].Definition.Add(Forth.Locate("!"));
                         break;
-                    case 0:
+                    case Forth.IMMEDIATE_MODE:
                         Forth.Dictionary[Forth.A2I(v)].Definition[2] = Forth.POP_P_STACK();
                         break;
                 }
