@@ -323,8 +323,7 @@ namespace SharpForth
         private static readonly Lazy<DictionaryEntry> WORDS = new Lazy<DictionaryEntry>(() => new DictionaryEntry("WORDS", 0x00,
            delegate (DictionaryEntry e)
            {
-               var tmpz = Forth.Dictionary.ToArray();
-               foreach (var d in tmpz.Reverse())
+               foreach (var d in Forth.Dictionary.ToArray().Reverse())
                {
                    if ((d.Flags & DictionaryEntry.F_HIDDEN) != DictionaryEntry.F_NONE)
                    {
@@ -731,14 +730,14 @@ namespace SharpForth
                else if (u != 0)
                {
                    // Not a word, try number
-                   int tmpz;
+                   int number;
                    switch (Forth.STATE)
                    {
                        case Forth.IMMEDIATE_MODE:
                            try
                            {
-                               int r1 = Forth.BaseToDecimal(s, Forth.BASE, out tmpz);
-                               Forth.PARAM_STACK.Push(tmpz);
+                               int r1 = Forth.BaseToDecimal(s, Forth.BASE, out number);
+                               Forth.PARAM_STACK.Push(number);
 
                                if (r1 != 0)
                                {
@@ -755,8 +754,8 @@ namespace SharpForth
                        case Forth.COMPILE_MODE:
                            Forth.PARAM_STACK.Push(Forth.Locate("LIT"));
                            COMMA.Value.Invoke();
-                           int r2 = Forth.BaseToDecimal(s, Forth.BASE, out tmpz);
-                           Forth.PARAM_STACK.Push(tmpz);
+                           int r2 = Forth.BaseToDecimal(s, Forth.BASE, out number);
+                           Forth.PARAM_STACK.Push(number);
 
                            if (r2 != 0)
                            {
@@ -894,9 +893,9 @@ namespace SharpForth
             switch (Forth.A2M(j))
             {
                 case Forth.MEM_DEF:
-                    Int32ByteUnion j1 = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(j)].Definition[Forth.A2D(j)]);
-                    j1[j % 4] = v;
-                    Forth.Dictionary[Forth.A2I(j)].Definition[Forth.A2D(j)] = j1.iVal;
+                    Int32ByteUnion cell = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(j)].Definition[Forth.A2D(j)]);
+                    cell[j % 4] = v;
+                    Forth.Dictionary[Forth.A2I(j)].Definition[Forth.A2D(j)] = cell.iVal;
                     break;
                 case Forth.MEM_RSP:
                     Forth.DoOutput("MemoryType 1 Not Implemented", false);
@@ -1358,9 +1357,9 @@ namespace SharpForth
                                pc++;
                                for (int i = 0; i < len; i++)
                                {
-                                   using (var itmp = new Int32ByteUnion(self.Definition[pc + (i >> 2)]))
+                                   using (var cell = new Int32ByteUnion(self.Definition[pc + (i >> 2)]))
                                    {
-                                       Forth.DoOutput("{0}", (char)itmp[i % 4]);
+                                       Forth.DoOutput("{0}", (char)cell[i % 4]);
                                    }
                                }
 
@@ -1378,8 +1377,8 @@ namespace SharpForth
                                Forth.DoOutput("[ ", false);
                                while (pc < self.Definition.Count)
                                {
-                                   Forth.DecimalToBase(self.Definition[pc++], Forth.BASE, out string tmp0);
-                                   Forth.DoOutput("{0} ", Forth.NumericPrefix(tmp0, Forth.BASE));
+                                   Forth.DecimalToBase(self.Definition[pc++], Forth.BASE, out string digits);
+                                   Forth.DoOutput("{0} ", Forth.NumericPrefix(digits, Forth.BASE));
                                }
 
                                Forth.DoOutput("] ", false);
@@ -1944,7 +1943,7 @@ namespace SharpForth
                   new DictionaryEntry("WORD", 0x00,
                   delegate (DictionaryEntry e)
                   {
-                      int St = Forth.STRING_BUFFER.Count;
+                      int start = Forth.STRING_BUFFER.Count;
 
                       char ch = Forth.DoInputChar(true);
 
@@ -1995,8 +1994,8 @@ namespace SharpForth
                           ch = Forth.DoInputChar(true);
                       }
 
-                      Forth.PARAM_STACK.Push(St | Forth.MEM_WRD);
-                      Forth.PARAM_STACK.Push(Forth.STRING_BUFFER.Count - St);
+                      Forth.PARAM_STACK.Push(start | Forth.MEM_WRD);
+                      Forth.PARAM_STACK.Push(Forth.STRING_BUFFER.Count - start);
                       Forth.NEXT();
                   }));
 
@@ -2222,10 +2221,9 @@ namespace SharpForth
                     Forth.Dictionary.Last().Definition.Add(Forth.Locate("DATA-MARKER"));
 
                     int i1 = Forth.Dictionary.Count - 1;
-                    int wa = Forth.I2A(Forth.Dictionary.Count - 1) + 12;
+                    int address = Forth.I2A(Forth.Dictionary.Count - 1) + 12;
                     int u1 = Forth.STRING_BUFFER.Count;
 
-                    string w1 = string.Empty;
                     char c1;
                     var b1 = new Int32ByteUnion(0);
                     int i2 = 0;
@@ -2254,7 +2252,7 @@ namespace SharpForth
 
                     Forth.LATEST = Forth.I2A(i1);
                     Forth.DP = Forth.LATEST + (Forth.Dictionary[Forth.A2I(Forth.LATEST)].Definition.Count << 2);
-                    Forth.PUSH_P_STACK(wa);
+                    Forth.PUSH_P_STACK(address);
                     Forth.PUSH_P_STACK(i2);
                     break;
             }
@@ -2500,9 +2498,9 @@ namespace SharpForth
                 switch (Forth.A2M(a2))
                 {
                     case Forth.MEM_DEF:
-                        var j1 = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(a2)].Definition[Forth.A2D(a2)]);
-                        j1[a2 % 4] = c;
-                        Forth.Dictionary[Forth.A2I(a2)].Definition[Forth.A2D(a2)] = j1.iVal;
+                        var cell = new Int32ByteUnion(Forth.Dictionary[Forth.A2I(a2)].Definition[Forth.A2D(a2)]);
+                        cell[a2 % 4] = c;
+                        Forth.Dictionary[Forth.A2I(a2)].Definition[Forth.A2D(a2)] = cell.iVal;
                         break;
                     case Forth.MEM_RSP:
                         Forth.DoOutput("MemoryType 1 Not Implemented", false);
@@ -2662,15 +2660,15 @@ namespace SharpForth
             Forth.POP_P_STACK();
             Forth.POP_P_STACK();
 
-            int St = Forth.STRING_BUFFER.Count;
+            int start = Forth.STRING_BUFFER.Count;
             string picture = Forth.PICTURE;
             foreach (char c in picture)
             {
                 Forth.STRING_BUFFER.Add(c);
             }
 
-            Forth.PUSH_P_STACK(St | Forth.MEM_WRD);
-            Forth.PUSH_P_STACK(Forth.STRING_BUFFER.Count - St);
+            Forth.PUSH_P_STACK(start | Forth.MEM_WRD);
+            Forth.PUSH_P_STACK(Forth.STRING_BUFFER.Count - start);
         }));
 
         private static readonly Lazy<DictionaryEntry> HOLD = new Lazy<DictionaryEntry>(() => new DictionaryEntry("HOLD", 0x00, delegate (DictionaryEntry e)
@@ -3194,7 +3192,7 @@ namespace SharpForth
         private static readonly Lazy<DictionaryEntry> PARSE = new Lazy<DictionaryEntry>(() =>
            new DictionaryEntry("PARSE", 0x00, delegate (DictionaryEntry e)
            {
-               int St = Forth.STRING_BUFFER.Count;
+               int start = Forth.STRING_BUFFER.Count;
                char c1 = (char)Forth.POP_P_STACK();
 
                if (Forth.DoInputAvailable() == true)
@@ -3207,8 +3205,8 @@ namespace SharpForth
                    }
                }
 
-               Forth.PARAM_STACK.Push(St | Forth.MEM_WRD);
-               Forth.PARAM_STACK.Push(Forth.STRING_BUFFER.Count - St);
+               Forth.PARAM_STACK.Push(start | Forth.MEM_WRD);
+               Forth.PARAM_STACK.Push(Forth.STRING_BUFFER.Count - start);
                Forth.NEXT();
            }));
 
