@@ -1,11 +1,9 @@
-using AutoUpdaterDotNET;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Net;
 using System.IO;

@@ -115,7 +115,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    #region Outer Interpreter (Library Part 1)
+    #region Outer Interpreter
 
     /// <summary>The dictionary entry l i t</summary>
     [Word("LIT", "( -- )", WordSet.Compiler, WordAttributes.None, "Pushes literal while interpreting.", CodeBook.F83)]
