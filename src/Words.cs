@@ -214,7 +214,7 @@ namespace SharpForth
         NEXT();
       } ));
 
-    internal static readonly Lazy<DictionaryEntry> KEY_Q = new Lazy<DictionaryEntry>(() => new DictionaryEntry("EMIT?", 0,
+    internal static readonly Lazy<DictionaryEntry> EMIT_Q = new Lazy<DictionaryEntry>(() => new DictionaryEntry("EMIT?", 0,
       delegate
       {
         PUSH_P_STACK(TRUE);
@@ -222,7 +222,7 @@ namespace SharpForth
         NEXT();
       } ));
 
-    internal static readonly Lazy<DictionaryEntry> EMIT_Q = new Lazy<DictionaryEntry>(() => new DictionaryEntry("KEY?", 0,
+    internal static readonly Lazy<DictionaryEntry> KEY_Q = new Lazy<DictionaryEntry>(() => new DictionaryEntry("KEY?", 0,
       delegate
       {
         PUSH_P_STACK((input.Count > 0) ? TRUE : FALSE);
@@ -366,7 +366,7 @@ namespace SharpForth
         PAREN_SEE.Value.Invoke();
       } ));
 
-    internal static readonly Lazy<DictionaryEntry> pS = new Lazy<DictionaryEntry>(() => new DictionaryEntry(".S", 0,
+    internal static readonly Lazy<DictionaryEntry> DOTS = new Lazy<DictionaryEntry>(() => new DictionaryEntry(".S", 0,
       delegate
       {
         DoOutput("(", false);

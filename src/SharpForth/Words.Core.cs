@@ -110,7 +110,7 @@ namespace SharpForth
 
             })));
 
-        public static Lazy<DictionaryEntry> STRINGQUOTE = new Lazy<DictionaryEntry>(() => new DictionaryEntry("S\"", 128,
+        public static Lazy<DictionaryEntry> STRINGQUOTE = new Lazy<DictionaryEntry>(() => new DictionaryEntry("S\"", DictionaryEntry.F_IMMED,
             new DictionaryEntry.DictionaryEntryDelegate((e) =>
             {
 
@@ -162,7 +162,7 @@ namespace SharpForth
 
                     case Forth.IMMEDIATE_MODE:
                         // new dictionary with empty code
-                        Forth.Dictionary.Add(new DictionaryEntry("{noname}", 32));
+                        Forth.Dictionary.Add(new DictionaryEntry("{noname}", DictionaryEntry.F_HIDDEN));
 
                         Forth.Dictionary.Last().Definition.Add(Forth.Locate("DOCOL"));
                         Forth.Dictionary.Last().Definition.Add(Forth.Locate("EXIT"));
@@ -370,7 +370,7 @@ namespace SharpForth
                 Forth.NEXT();
             })));
 
-        public static Lazy<DictionaryEntry> CFETCHPLUS = new Lazy<DictionaryEntry>(() => new DictionaryEntry("C,", 0,
+        public static Lazy<DictionaryEntry> CCOMMA = new Lazy<DictionaryEntry>(() => new DictionaryEntry("C,", 0,
             new DictionaryEntry.DictionaryEntryDelegate((e) =>
             {
 
@@ -574,7 +574,7 @@ namespace SharpForth
                 Forth.PARAM_STACK.Push((int)quotient);
             })));
 
-        public static Lazy<DictionaryEntry> POSTPONE = new Lazy<DictionaryEntry>(() => new DictionaryEntry("POSTPONE", 128,
+        public static Lazy<DictionaryEntry> POSTPONE = new Lazy<DictionaryEntry>(() => new DictionaryEntry("POSTPONE", DictionaryEntry.F_IMMED,
             new DictionaryEntry.DictionaryEntryDelegate((e) =>
             {
                 

@@ -7,7 +7,7 @@ namespace SharpForth
     public static partial class Words
     {
         #region Double Number
-        public static Lazy<DictionaryEntry> UM___SLASH_MOD = new Lazy<DictionaryEntry>(() => new DictionaryEntry("UM/MOD", 0x0000, (e) =>
+        public static Lazy<DictionaryEntry> UM_SLASH_MOD = new Lazy<DictionaryEntry>(() => new DictionaryEntry("UM/MOD", 0x0000, (e) =>
         {
             UInt32 N2 = (UInt32)Forth.POP_P_STACK();
             UInt64 UD1 = Forth.POP_P_STACK_2UD();
@@ -17,7 +17,7 @@ namespace SharpForth
             Forth.PUSH_P_STACK((int)((RemAndQuot)));
         }));
 
-        public static Lazy<DictionaryEntry> SM___SLASH_REM = new Lazy<DictionaryEntry>(() => new DictionaryEntry("SM/REM", 0x0000, (e) =>
+        public static Lazy<DictionaryEntry> SM_SLASH_REM = new Lazy<DictionaryEntry>(() => new DictionaryEntry("SM/REM", 0x0000, (e) =>
         {
             int N1 = (int)Forth.POP_P_STACK();
             long D1 = Forth.POP_P_STACK_2D();
@@ -29,7 +29,7 @@ namespace SharpForth
         #endregion
 
         #region Core
-        public static Lazy<DictionaryEntry> ENVIRONMENT_p = new Lazy<DictionaryEntry>(() => new DictionaryEntry("ENVIRONMENT?", 0x0000, (e) =>
+        public static Lazy<DictionaryEntry> ENVIRONMENT_QUERY = new Lazy<DictionaryEntry>(() => new DictionaryEntry("ENVIRONMENT?", 0x0000, (e) =>
         {
             // Kind of problemetic that this could case a discrepiancy between actual environment querys and these impls but for compliance
             int PAD_PTR = Forth.POP_P_STACK();

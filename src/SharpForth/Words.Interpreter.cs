@@ -17,7 +17,7 @@ namespace SharpForth
   /// </summary>
   public static partial class Words
   {
-    /// <summary>The dictionary entry 2 +</summary>
+    /// <summary>The dictionary entry 2+</summary>
     [Word("2+", "( n -- n )", WordSet.Math, WordAttributes.None, "Add two to the value on stack.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> TWOPLUS = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "2+",
@@ -29,7 +29,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry 2 -</summary>
+    /// <summary>The dictionary entry 2-</summary>
     [Word("2-", "( n -- n )", WordSet.Math, WordAttributes.None, "Subtract two from the value on stack.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> TWOMINUS = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "2-",
@@ -41,7 +41,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry 4 +</summary>
+    /// <summary>The dictionary entry 4+</summary>
     [Word("4+", "( n -- n )", WordSet.Math, WordAttributes.None, "Add four to the value on stack.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> FOURPLUS = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "4+",
@@ -53,7 +53,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry 4 -</summary>
+    /// <summary>The dictionary entry 4-</summary>
     [Word("4-", "( n -- n )", WordSet.Math, WordAttributes.None, "Subtract four from the value on stack.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> FOURMINUS = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "4-",
@@ -117,7 +117,7 @@ namespace SharpForth
 
     #region Outer Interpreter
 
-    /// <summary>The dictionary entry l i t</summary>
+    /// <summary>The dictionary entry LIT</summary>
     [Word("LIT", "( -- )", WordSet.Compiler, WordAttributes.None, "Pushes literal while interpreting.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> LIT = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "LIT",
@@ -128,7 +128,7 @@ namespace SharpForth
         // It is only appearing in the dictionary to be inserted into word definitions.
       }));
 
-    /// <summary>The dictionary entry l i t s t r i n g</summary>
+    /// <summary>The dictionary entry LITSTRING</summary>
     [Word("LITSTRING", "( -- )", WordSet.Compiler, WordAttributes.None, "Pushes string literal while interpreting.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> LITSTRING = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "LITSTRING",
@@ -141,7 +141,7 @@ namespace SharpForth
 
     /// <summary>The dictionary entry minus store</summary>
     [Word("-!", "( * -- * )", WordSet.Compiler, WordAttributes.None, "Subtract the value in a variable.", CodeBook.NA)]
-    internal static Lazy<DictionaryEntry> decStore = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
+    internal static Lazy<DictionaryEntry> SUBSTORE = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "-!",
       (int)WordAttributes.None,
       (DictionaryEntry self) =>
@@ -172,7 +172,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry d p</summary>
+    /// <summary>The dictionary entry DP</summary>
     [Word("DP", "( -- * )", WordSet.Memory, WordSys.Extended, WordAttributes.None, "Stack Pointer address.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> DP = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "DP",
@@ -186,7 +186,7 @@ namespace SharpForth
       Forth.DP,
       Forth.Locate("EXIT")));
 
-    /// <summary>The dictionary entry l a t e s t</summary>
+    /// <summary>The dictionary entry LATEST</summary>
     [Word("LATEST", "( -- * )", WordSet.Memory, WordSys.Extended, WordAttributes.None, "Latest is a variable containing a pointer to the address of the most recently compiled word (i.e. the last entry in the linked list.)", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> LATEST = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "LATEST",
@@ -200,7 +200,7 @@ namespace SharpForth
       Forth.LATEST,
       Forth.Locate("EXIT")));
 
-    /// <summary>The dictionary entry b u i l t i n</summary>
+    /// <summary>The dictionary entry BUILT-IN</summary>
     [Word("BUILT-IN", "( -- * )", WordSet.Execution, WordSys.Extended, WordAttributes.None, "BUILT-IN is a variable containing a pointer to the end of BUILT-IN dictionary.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> BUILT_IN = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "BUILT-IN",
@@ -212,7 +212,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry c u r r k e y</summary>
+    /// <summary>The dictionary entry CURRKEY</summary>
     [Word("CURRKEY", "( -- * )", WordSet.Terminal, WordSys.Core, WordAttributes.None, "The address of the next character to be parsed. Also used for EMIT.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> CURRKEY = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "CURRKEY",
@@ -223,7 +223,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry d o c o l</summary>
+    /// <summary>The dictionary entry DOCOL</summary>
     [Word("DOCOL", "( a-addr -- )", WordSet.Execution, WordSys.Internal, WordAttributes.None, "DOCOL is not a variable but indicates a colon definition.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> DOCOL = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "DOCOL",
@@ -236,7 +236,7 @@ namespace SharpForth
         Forth.esi = Forth.eax;
       }));
 
-    /// <summary>The dictionary entry r s p</summary>
+    /// <summary>The dictionary entry RSP@</summary>
     [Word("RSP@", "( -- * )", WordSet.RS, WordSys.Extended, WordAttributes.None, "RSP@ is a pointer to the return stack.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> RSP = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "RSP@",
@@ -247,7 +247,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry r d r o p</summary>
+    /// <summary>The dictionary entry RDROP</summary>
     [Word("RDROP", "( * --  )", WordSet.RS, WordSys.Core, WordAttributes.None, "Drop top item from return stack.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> RDROP = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "RDROP",
@@ -258,7 +258,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry d s p</summary>
+    /// <summary>The dictionary entry DSP@</summary>
     [Word("DSP@", "( -- * )", WordSet.DS, WordSys.Extended, WordAttributes.None, "DSP@ is a pointer to the parameter stack.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> DSP = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "DSP@",
@@ -269,7 +269,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry d r o p a l l</summary>
+    /// <summary>The dictionary entry DROPALL</summary>
     [Word("DROPALL", "( ... -- )", WordSet.DS, WordSys.Core, WordAttributes.None, "Drop all items \a last on stack.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> DROP_ALL = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "DROPALL",
@@ -280,7 +280,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry n u m b e r</summary>
+    /// <summary>The dictionary entry NUMBER</summary>
     [Word("NUMBER", "( c-addr u -- n )", WordSet.Conversion, WordSys.Core, WordAttributes.None, "Convert text to number", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> NUMBER = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "NUMBER",
@@ -308,7 +308,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry g e t c f a</summary>
+    /// <summary>The dictionary entry &gt;CFA</summary>
     [Word(">CFA", "( a-addr -- a-addr1 )", WordSet.Dictionary, WordSys.Internal, WordAttributes.None, "Short for \'to Code Field Address\', takes the address of a CFA in a dictionary header and gives the CFA.", CodeBook.ANS)]
     internal static Lazy<DictionaryEntry> GETCFA = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       ">CFA",
@@ -319,7 +319,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry g e t d f a</summary>
+    /// <summary>The dictionary entry &gt;DFA</summary>
     [Word(">DFA", "( xt -- a-addr )", WordSet.Dictionary, WordSys.Internal, WordAttributes.None, "= CELL+. Return the address of the data field in a dictionary header given the address of the code field.", CodeBook.ANS)]
     internal static Lazy<DictionaryEntry> GETDFA = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       ">DFA",
@@ -330,7 +330,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry h i d d e n</summary>
+    /// <summary>The dictionary entry HIDDEN</summary>
     [Word("HIDDEN", "( a-addr -- )", WordSet.Compiler, WordAttributes.None, "Toggles the hidden flag for the the word pointed by address on stack.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> HIDDEN = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "HIDDEN",
@@ -342,7 +342,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry h i d e</summary>
+    /// <summary>The dictionary entry HIDE</summary>
     [Word("HIDE", "( a-addr -- )", WordSet.Compiler, WordAttributes.None, "Toggles the hidden flag for the the word that follows.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> HIDE = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "HIDE",
@@ -357,7 +357,7 @@ namespace SharpForth
         EXIT.Value.Invoke();
       }));
 
-    /// <summary>The dictionary entry i n t e r p r e t</summary>
+    /// <summary>The dictionary entry INTERPRET</summary>
     [Word("INTERPRET", "( * x -- )", WordSet.Execution, WordSys.Core, WordAttributes.None, "The outer interpreter loop.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> INTERPRET = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "INTERPRET",
@@ -467,7 +467,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
     #endregion
-    /// <summary>The dictionary entry b r a n c h</summary>
+    /// <summary>The dictionary entry BRANCH</summary>
     [Word("BRANCH", "( -- )", WordSet.ControlFlow, WordAttributes.None, "Branch always unless in conditional construction.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> BRANCH = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "BRANCH",
@@ -477,7 +477,7 @@ namespace SharpForth
         // This is never called.
       }));
 
-    /// <summary>The dictionary entry 0 b r a n c h</summary>
+    /// <summary>The dictionary entry 0BRANCH</summary>
     [Word("0BRANCH", "( -- )", WordSet.ControlFlow, WordAttributes.None, "Branch if zero unless in conditional construction.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> ZBRANCH = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "0BRANCH",
@@ -498,7 +498,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry a b e n d</summary>
+    /// <summary>The dictionary entry ABEND</summary>
     [Word("ABEND", "( * xxx * -- )", WordSet.Execution, WordSys.Internal, WordAttributes.None, "ABEND is not a variable but indicates an abnormal ending of a compilation or execution being interpreted.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> ABEND = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "ABEND",
@@ -509,7 +509,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry p r i n t s t a c k t r a c e</summary>
+    /// <summary>The dictionary entry PRINT-STACK-TRACE</summary>
     [Word("PRINT-STACK-TRACE", "( -- )", WordSet.Execution, WordSys.Internal, WordAttributes.None, "Display the return stack contents.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> PRINT_STACK_TRACE = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "PRINT-STACK-TRACE",
@@ -526,9 +526,9 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry d o</summary>
+    /// <summary>The dictionary entry (DO)</summary>
     [Word("(DO)", "( n1|u1 n2|u2 -- n = DO x = DO+LOOP + = LOOP )", WordSet.ControlFlow, WordAttributes.Immediate | WordAttributes.Compile, "Start a DO-loop structure in a colon definition. Leave three items on the return stack.", CodeBook.ANS)]
-    internal static Lazy<DictionaryEntry> DO = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
+    internal static Lazy<DictionaryEntry> PAREN_DO = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "(DO)",
       (int)WordAttributes.None,
       (DictionaryEntry e) =>
@@ -538,9 +538,9 @@ namespace SharpForth
         Forth.PUSH_R_STACK(Forth.POP_P_STACK());
       }));
 
-    /// <summary>The dictionary entry l o o p</summary>
+    /// <summary>The dictionary entry (LOOP)</summary>
     [Word("(LOOP)", "( R: nl nc a b nl -- | ( nl-1 or 0 ) nc+1 )", WordSet.ControlFlow, WordAttributes.Immediate | WordAttributes.Compile, "Finish a DO-loop construct. Increase nc with one. If it equals nl then leave the stack else goto a.", CodeBook.ANS)]
-    internal static Lazy<DictionaryEntry> LOOP = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
+    internal static Lazy<DictionaryEntry> PAREN_LOOP = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "(LOOP)",
       (int)WordAttributes.None,
       (DictionaryEntry e) =>
@@ -548,7 +548,7 @@ namespace SharpForth
         // This is never called
       }));
 
-    /// <summary>The dictionary entry i d</summary>
+    /// <summary>The dictionary entry ID.</summary>
     [Word("ID.", "( a-addr -- )", WordSet.Basic, WordSys.Extended, WordAttributes.None, "Display name from name token.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> ID = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "ID.",
@@ -559,11 +559,11 @@ namespace SharpForth
         Forth.DoOutput(Forth.Dictionary[Forth.A2I(addr)].Name, false);
       }));
 
-    /// <summary>The dictionary entry p l u s t o</summary>
+    /// <summary>The dictionary entry +TO</summary>
     [Word("+TO", "( n -- )", WordSet.Execution, WordAttributes.Immediate | WordAttributes.Host, "Increment a CONSTANT word by the value on stack or compile a sequence to do the same.", CodeBook.ANS)]
     internal static Lazy<DictionaryEntry> PLUS_TO = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "+TO",
-      128,
+      DictionaryEntry.F_IMMED,
       (DictionaryEntry e) =>
       {
         WORD.Value.Invoke();
@@ -591,7 +591,7 @@ namespace SharpForth
         }
       }));
 
-    /// <summary>The dictionary entry c f a g t</summary>
+    /// <summary>The dictionary entry CFA&gt;</summary>
     [Word("CFA>", "( a-addr -- a-addr | 0 )", WordSet.Dictionary, WordSys.Extended, WordAttributes.None, "Replaces an address with the matching execution address found from the LATEST dictionary word.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> CFAGT = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "CFA>",
@@ -619,9 +619,9 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry c 2 c e r m</summary>
+    /// <summary>The dictionary entry C@C!</summary>
     [Word("C@C!", "( a-addr1 a-addr2 -- )", WordSet.Memory, WordSys.Extended, WordAttributes.None, "Move one byte from a-addr1 to a-addr2.", CodeBook.NA)]
-    internal static Lazy<DictionaryEntry> C2CERM = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
+    internal static Lazy<DictionaryEntry> CCOPY = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "C@C!",
       (int)WordAttributes.None,
       (DictionaryEntry e) =>
@@ -703,7 +703,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry u s l a s h t w o</summary>
+    /// <summary>The dictionary entry U2/</summary>
     [Word("U2/", "( n -- n )", WordSet.Math, WordAttributes.None, "Divide an unsigned number by two.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> USLASHTWO = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "U2/",
@@ -715,7 +715,7 @@ namespace SharpForth
         Forth.PUSH_P_STACK((int)val);
       }));
 
-    /// <summary>The dictionary entry u s l a s h m o d</summary>
+    /// <summary>The dictionary entry U/MOD</summary>
     [Word("U/MOD", "( n1|u1 n2|u2 -- n3|u3 n4|u4 )", WordSet.Math, WordAttributes.None, "n3|u3 is the unsigned integer remainder of n1|u1/n2|u2, n4|u4 is the unsigned integer quotient.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> USLASHMOD = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "U/MOD",
@@ -731,18 +731,18 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry x y y z</summary>
+    /// <summary>The dictionary entry XYYZ</summary>
     [Word("XYYZ", "( * xxx * -- )", WordSet.Execution, WordSys.Core, (WordAttributes)(int)('!' << 16), "TAG Address 0 as 'forbidden'.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> XYYZ = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "XYYZ",
-      32,
+      DictionaryEntry.F_HIDDEN,
       (DictionaryEntry e) =>
       {
         Forth.DoOutput(Forth.ErrorMarker + "This Forth Word is reserved to protect Address 0", false);
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry d a t a m a r k e r</summary>
+    /// <summary>The dictionary entry DATA-MARKER</summary>
     [Word("DATA-MARKER", "( -- )", WordSet.Compiler, WordAttributes.None, "Marker for code separation.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> DATAMARKER = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "DATA-MARKER",
@@ -753,7 +753,7 @@ namespace SharpForth
         // used as a stop marker for program code
       }));
 
-    /// <summary>The dictionary entry r d e p t h</summary>
+    /// <summary>The dictionary entry RDEPTH</summary>
     [Word("RDEPTH", "( -- depth )", WordSet.RS, WordSys.Core, WordAttributes.None, "Number of items on the return stack.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> RDEPTH = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "RDEPTH",
@@ -764,7 +764,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry d o t s t a c k</summary>
+    /// <summary>The dictionary entry .STACK</summary>
     [Word(".STACK", "( * - * )", WordSet.Execution, WordSys.Extended, WordAttributes.None, "Display the parameter stack contents.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> DOTSTACK = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       ".STACK",
@@ -781,7 +781,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry f d o t s t a c k</summary>
+    /// <summary>The dictionary entry .FSTACK</summary>
     [Word(".FSTACK", "( * - * )", WordSet.Execution, WordSys.Extended, WordAttributes.None, "Display the floating-point stack contents.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> FDOTSTACK = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       ".FSTACK",
@@ -799,7 +799,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry s y n t a x</summary>
+    /// <summary>The dictionary entry SYNTAX</summary>
     [Word("SYNTAX", "( -- )", WordSet.Help, WordSys.Extended, WordAttributes.None, "Give syntax details.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> SYNTAX = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "SYNTAX",
@@ -848,7 +848,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry s e t</summary>
+    /// <summary>The dictionary entry SET</summary>
     [Word("SET", "( -- )", WordSet.Help, WordSys.Extended, WordAttributes.None, "Give word-set and word-set description.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> SET = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "SET",
@@ -904,7 +904,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry l i s t - f i l e s</summary>
+    /// <summary>The dictionary entry LIST-FILES</summary>
     [Word("LIST-FILES", "( c.t. \"<quote>ccc<quote>\"-- t | f )", WordSet.Program, WordSys.Extended, WordAttributes.None, "Parse ccc delimited by ” (double-quote, x22), then load from disk.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> LISTFILES = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "LIST-FILES",
@@ -950,7 +950,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry l o a d - f i l e</summary>
+    /// <summary>The dictionary entry LOAD-FILE</summary>
     [Word("LOAD-FILE", "( \"<quote>ccc<quote>\"-- t | f )", WordSet.Program, WordSys.Extended, WordAttributes.None, "Parse ccc delimited by ” (double-quote, x22), then load from disk.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> LOADFILE = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "LOAD-FILE",
@@ -999,7 +999,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry l o a d - u r l</summary>
+    /// <summary>The dictionary entry LOAD-URL</summary>
     [Word("LOAD-URL", "( \"<quote>ccc<quote>\"-- t | f )", WordSet.Program, WordSys.Extended, WordAttributes.None, "Parse ccc delimited by ” (double-quote, x22), then load from url.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> LOADURL = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "LOAD-URL",
@@ -1047,7 +1047,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry t r a c e</summary>
+    /// <summary>The dictionary entry TRACE</summary>
     [Word("TRACE", "( -- a-addr )", WordSet.Execution, WordSys.Extended, WordAttributes.None, "TRACE status is a variable.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> TRACESTAT = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "TRACE",
@@ -1061,7 +1061,7 @@ namespace SharpForth
         Forth.TRACE ? -1 : 0,
         Forth.Locate("EXIT")));
 
-    /// <summary>The dictionary entry t r a c e o n</summary>
+    /// <summary>The dictionary entry TRACEON</summary>
     [Word("TRACEON", "( -- )", WordSet.Execution, WordSys.Extended, WordAttributes.None, "Set TRACE status to TRUE.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> TRACEON = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "TRACEON",
@@ -1073,7 +1073,7 @@ namespace SharpForth
         Forth.Locate("!"),
         Forth.Locate("EXIT")));
 
-    /// <summary>The dictionary entry t r a c e o f f</summary>
+    /// <summary>The dictionary entry TRACEOFF</summary>
     [Word("TRACEOFF", "( -- )", WordSet.Execution, WordSys.Extended, WordAttributes.None, "Set TRACE status to FALSE.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> TRACEOFF = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "TRACEOFF",
@@ -1085,7 +1085,7 @@ namespace SharpForth
         Forth.Locate("!"),
         Forth.Locate("EXIT")));
 
-    /// <summary>The dictionary entry v e r s i o n</summary>
+    /// <summary>The dictionary entry VERSION</summary>
     [Word("VERSION", "( -- n )", WordSet.Execution, WordSys.Extended, WordAttributes.None, "Get the version number as 100*MAJOR+REVISION", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> VERSION = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "VERSION",
@@ -1096,7 +1096,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry f i m m e d</summary>
+    /// <summary>The dictionary entry F_IMMED</summary>
     [Word("F_IMMED", "( -- n )", WordSet.Dictionary, WordSys.Core, WordAttributes.None, "Get immediate dictionary flag.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> F_IMMEDIATE = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "F_IMMED",
@@ -1107,7 +1107,7 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry f h i d d e n</summary>
+    /// <summary>The dictionary entry F_HIDDEN</summary>
     [Word("F_HIDDEN", "( -- n )", WordSet.Dictionary, WordSys.Core, WordAttributes.None, "Get hidden dictionary flag.", CodeBook.F83)]
     internal static Lazy<DictionaryEntry> F_HIDDEN = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "F_HIDDEN",
@@ -1118,11 +1118,11 @@ namespace SharpForth
         Forth.NEXT();
       }));
 
-    /// <summary>The dictionary entry c r e a t e</summary>
+    /// <summary>The dictionary entry (CREATE)</summary>
     [Word("(CREATE)", "( u c-addr -- )", WordSet.Dictionary, (WordAttributes)(int)('!' << 16), "Create entry when dictionary is not reachable", CodeBook.NA)]
-    internal static Lazy<DictionaryEntry> CREATE = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
+    internal static Lazy<DictionaryEntry> PAREN_CREATE = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "(CREATE)",
-      32,
+      DictionaryEntry.F_HIDDEN,
       (DictionaryEntry e) =>
       {
         int u = Forth.POP_P_STACK();
@@ -1136,7 +1136,7 @@ namespace SharpForth
       }));
     #region Useful Words
 
-    /// <summary>The dictionary entry w e l c o m e</summary>
+    /// <summary>The dictionary entry WELCOME</summary>
     [Word("WELCOME", "( -- )", WordSet.Forth, WordAttributes.None, "Welcome information about this Forth implementation.", CodeBook.NA)]
     internal static Lazy<DictionaryEntry> WELCOME = new Lazy<DictionaryEntry>(() => new DictionaryEntry(
       "WELCOME",

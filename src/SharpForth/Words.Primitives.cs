@@ -6,9 +6,9 @@ namespace SharpForth
 {
     public static partial class Words
     {
-        public static readonly Lazy<DictionaryEntry> SEE = new Lazy<DictionaryEntry>
+        public static readonly Lazy<DictionaryEntry> PAREN_SEE = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("(SEE)", 32, (DictionaryEntry e) =>
+            () => new DictionaryEntry("(SEE)", DictionaryEntry.F_HIDDEN, (DictionaryEntry e) =>
             {
                 int word_idx = Forth.PARAM_STACK.Pop();
                 if (word_idx == -1)
@@ -175,7 +175,7 @@ namespace SharpForth
             })
         );
 
-        public static readonly Lazy<DictionaryEntry> CELL = new Lazy<DictionaryEntry>
+        public static readonly Lazy<DictionaryEntry> SLASHF = new Lazy<DictionaryEntry>
         (
             () => new DictionaryEntry("/F", DictionaryEntry.NONE, (DictionaryEntry e) =>
             {

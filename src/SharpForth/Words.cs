@@ -102,7 +102,7 @@ namespace SharpForth
                Forth.PUSH_UD2P_STACK(value2 << 1);
            }));
 
-        private static readonly Lazy<DictionaryEntry> DTWO_SLASH = new Lazy<DictionaryEntry>(() => new DictionaryEntry("D2/", 0x00,
+        private static readonly Lazy<DictionaryEntry> D_TWO_SLASH = new Lazy<DictionaryEntry>(() => new DictionaryEntry("D2/", 0x00,
            delegate (DictionaryEntry e)
            {
                var value2 = Forth.POP_P_STACK_2D();
@@ -2390,7 +2390,7 @@ namespace SharpForth
             Forth.NEXT();
         }));
 
-        private static readonly Lazy<DictionaryEntry> CSTORE = new Lazy<DictionaryEntry>(() => new DictionaryEntry("C,", 0x00, delegate (DictionaryEntry e)
+        private static readonly Lazy<DictionaryEntry> CCOMMA = new Lazy<DictionaryEntry>(() => new DictionaryEntry("C,", 0x00, delegate (DictionaryEntry e)
         {
             if (Forth.Dictionary[Forth.A2I(Forth.DP)].Definition.Count == Forth.A2D(Forth.DP))
             {
