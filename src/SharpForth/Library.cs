@@ -256,7 +256,7 @@ namespace SharpForth
         [WordSet(WordSets.SHARPFORTH)]
         [Depends("[CHAR]")]
         [Syntax("( -- 123 )")]
-        internal static string TICK_LACOLADE_TICK =
+        internal static string TICK_LBRACE_TICK =
 ": '{' [CHAR] { ;\n";
 
         [WordName("'\\n'")]
@@ -294,7 +294,7 @@ namespace SharpForth
         [WordSet(WordSets.SHARPFORTH)]
         [Depends("[CHAR]")]
         [Syntax("( -- 125 )")]
-        internal static string TICK_RACOLADE_TICK =
+        internal static string TICK_RBRACE_TICK =
 ": '}' [CHAR] } ;\n";
 
         [WordName("')'")]
@@ -458,7 +458,7 @@ namespace SharpForth
         [Depends("-")]
         [Depends(",")]
         [Syntax("( -- )")]
-        internal static string BRACKET_TICK =
+        internal static string UNTIL =
 ": UNTIL IMMEDIATE ['] 0BRANCH , HERE -  , ;\n";
 
         [WordName("CASE")]
@@ -1089,7 +1089,7 @@ namespace SharpForth
         [Depends("SWAP")]
         [Depends("DROP")]
         [Syntax("(n1 n2 -- n3)")]
-        internal static string SLASH_MOD = ": / /MOD SWAP DROP ;\n";
+        internal static string SLASH = ": / /MOD SWAP DROP ;\n";
 
         [WordName("'")]
         [WordSet(WordSets.CORE)]
@@ -1173,7 +1173,7 @@ namespace SharpForth
         [Depends(",")]
         [Depends("IMMEDIATE")]
         [Syntax("( -- x1 x2 ) ( R: x1 x2 -- x1 x2 )")]
-        internal static string TWO_R_FETECH =
+        internal static string TWO_R_FETCH =
 ": 2R@ ( -- x1 x2 ) ( R: x1 x2 -- x1 x2 ) [COMPILE] 2R> ['] 2DUP , [COMPILE] 2>R ; IMMEDIATE\n";
 
         [WordName("2R>")]
