@@ -13,13 +13,13 @@ namespace SharpForth
             UInt64 UD1 = Forth.POP_P_STACK_2UD();
             UInt64 RemAndQuot = UD1 / N2;
             UInt64 Rem = UD1 - (N2 * RemAndQuot);
-            Forth.PUSH_P_STACK((int)((Rem)));
-            Forth.PUSH_P_STACK((int)((RemAndQuot)));
+            Forth.PUSH_P_STACK((int)Rem);
+            Forth.PUSH_P_STACK((int)RemAndQuot);
         }));
 
         public static Lazy<DictionaryEntry> SM_SLASH_REM = new Lazy<DictionaryEntry>(() => new DictionaryEntry("SM/REM", 0x0000, (e) =>
         {
-            int N1 = (int)Forth.POP_P_STACK();
+            int N1 = Forth.POP_P_STACK();
             long D1 = Forth.POP_P_STACK_2D();
             long Rem;
             long Quot = Math.DivRem(D1, N1, out Rem);
@@ -37,12 +37,12 @@ namespace SharpForth
             string query = Forth.FetchWord(PAD_CNT, PAD_PTR, true);
             if (query.Equals("/COUNTED-STRING"))
             {
-                Forth.PUSH_P_STACK((int)254);
+                Forth.PUSH_P_STACK(254);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (query.Equals("/HOLD"))
             {
-                Forth.PUSH_P_STACK((int)256);
+                Forth.PUSH_P_STACK(256);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (query.Equals("/PAD"))
@@ -52,7 +52,7 @@ namespace SharpForth
             }
             else if (query.Equals("ADDRESS-UNITS-BITS"))
             {
-                Forth.PUSH_P_STACK((int)8);
+                Forth.PUSH_P_STACK(8);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (query.Equals("FLOORED"))
@@ -70,7 +70,7 @@ namespace SharpForth
             }
             else if (query.Equals("MAX_CHAR"))
             {
-                Forth.PUSH_P_STACK((int)127);
+                Forth.PUSH_P_STACK(127);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (query.Equals("MAX-D"))
@@ -241,7 +241,7 @@ namespace SharpForth
                             }
                         }
                         while (c != '\"');
-                        if (test != (int)0)
+                        if (test != 0)
                         {
                             throw new AbortException(-2, errMsg);
                         }

@@ -1421,7 +1421,7 @@ namespace SharpForth
         private static readonly Lazy<DictionaryEntry> ELAPSED = new Lazy<DictionaryEntry>(() => new DictionaryEntry("ELAPSED", 0x00,
            delegate (DictionaryEntry e)
            {
-               Forth.PUSH_P_STACK((int)((DateTime.Now.Ticks - Forth.START_TICKS) / 10000));
+               Forth.PUSH_P_STACK((int)((DateTime.Now.Ticks - Forth.START_TICKS) / TimeSpan.TicksPerMillisecond));
            }));
 
         private static readonly Lazy<DictionaryEntry> TERM_WIDTH = new Lazy<DictionaryEntry>(() => new DictionaryEntry("TERM-WIDTH", 0x00,
@@ -1922,12 +1922,12 @@ namespace SharpForth
                       do
                       {
                           res = Forth.DoInputChar(true);
-                          if (res != (char)0)
+                          if (res != '\0')
                           {
-                              Forth.PARAM_STACK.Push((int)res);
+                              Forth.PARAM_STACK.Push(res);
                           }
                       }
-                      while (res == (char)0);
+                      while (res == '\0');
 
                       Forth.NEXT();
                   })); // reads the next character pressed on the keyboard and pushes the representing value onto the stack
@@ -1947,7 +1947,7 @@ namespace SharpForth
 
                       char ch = Forth.DoInputChar(true);
 
-                      while (char.IsWhiteSpace(ch) == true || ch == (char)0 || ch == '\t' || ch == '\r' || ch == '\n')
+                      while (char.IsWhiteSpace(ch) == true || ch == '\0' || ch == '\t' || ch == '\r' || ch == '\n')
                       {
                           ch = Forth.DoInputChar(true);
                       }
@@ -1965,11 +1965,11 @@ namespace SharpForth
                               ch = Forth.DoInputChar(true);
 
                               // Strip leading whitespace.
-                              while (char.IsWhiteSpace(ch) == true || ch == (char)0 || ch == '\t' || ch == '\r' || ch == '\n')
+                              while (char.IsWhiteSpace(ch) == true || ch == '\0' || ch == '\t' || ch == '\r' || ch == '\n')
                               {
                                   if (Forth.DoInputAvailable() == false)
                                   {
-                                      ch = (char)0;
+                                      ch = '\0';
                                       break;
                                   }
                                   else
@@ -1985,7 +1985,7 @@ namespace SharpForth
                       // word buffer up up to the next whitespace.
                       while (Forth.DoInputAvailable() == true)
                       {
-                          if ((char.IsWhiteSpace(ch) == true) || (ch == (char)0))
+                          if ((char.IsWhiteSpace(ch) == true) || (ch == '\0'))
                           {
                               break;
                           }
@@ -3119,7 +3119,7 @@ namespace SharpForth
                       do
                       {
                           char c = Forth.DoInputChar(false);
-                          if (c == (char)0)
+                          if (c == '\0')
                           {
                               continue;
                           }
