@@ -215,7 +215,7 @@ namespace SharpForth {
         public static string OkMarker = " OK\r\n#4th>";
 
         /// <summary>
-        /// String used to clear the Sys5 DebugView Application (External)
+        /// String used to clear the Sysinternals DebugView Application (External)
         /// </summary>
         public static string CLsMarker = "DBGVIEWCLEAR";
 

@@ -29,7 +29,7 @@ namespace SharpForth
                                 if (Forth.Dictionary[a].Name.Equals(Words.DOCOL.Value.Name))
                                 {
                                     Forth.DoOutput(": {0} ", entry.Name);
-                                    if ((entry.Flags & DictionaryEntry.IMMEDIATE) == DictionaryEntry.IMMEDIATE)
+                                    if ((entry.Flags & DictionaryEntry.F_IMMED) == DictionaryEntry.F_IMMED)
                                     {
                                         Forth.DoOutput("{0} ", "IMMEDIATE");
                                     }
@@ -144,7 +144,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> FLUSH = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("FLUSH", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("FLUSH", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Forth.input.Clear();
             })
@@ -153,7 +153,7 @@ namespace SharpForth
         public static readonly Lazy<DictionaryEntry> ELAPSED = new Lazy<DictionaryEntry>
         (
 
-            () => new DictionaryEntry("ELAPSED", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("ELAPSED", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Forth.PUSH_P_STACK((int)((DateTime.Now.Ticks - Forth.START_TICKS) / TimeSpan.TicksPerMillisecond));
             })
@@ -161,7 +161,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> TERM_WIDTH = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("TERM-WIDTH", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("TERM-WIDTH", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Forth.PUSH_P_STACK(Forth.TerminalWidth);
             })
@@ -169,7 +169,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> TERM_HEIGHT = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("TERM-HEIGHT", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("TERM-HEIGHT", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Forth.PUSH_P_STACK(Forth.TerminalHeight);
             })
@@ -177,7 +177,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> SLASHF = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("/F", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("/F", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Forth.PUSH_P_STACK(sizeof(double));
             })
@@ -185,7 +185,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> FDEPTH = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("FDEPTH", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("FDEPTH", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Forth.PUSH_P_STACK(Forth.FPARAM_STACK.Count);
             })
@@ -193,7 +193,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> FCLEAR = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("FCLEAR", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("FCLEAR", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Forth.FPARAM_STACK.Clear();
             })
@@ -201,7 +201,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> FLOAT = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("FLOAT", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("FLOAT", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Forth.PUSH_F_STACK(Forth.POP_P_STACK());
             })
@@ -209,7 +209,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> FIX = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("FIX", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("FIX", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Forth.PUSH_P_STACK((int)Math.Round(Forth.POP_F_STACK()));
             })
@@ -217,7 +217,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> INT = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("INT", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("INT", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Forth.PUSH_P_STACK((int)Math.Floor(Forth.POP_F_STACK()));
             })
@@ -226,7 +226,7 @@ namespace SharpForth
         public static readonly Lazy<DictionaryEntry> FDOT = new Lazy<DictionaryEntry>
         (
 
-            () => new DictionaryEntry("F.", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("F.", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Forth.DoOutput(String.Format("{0} ", Forth.POP_F_STACK().ToString("F")), false);
             })
@@ -234,7 +234,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> FADD = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("F+", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("F+", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 double n1 = Forth.POP_F_STACK();
                 double n2 = Forth.POP_F_STACK();
@@ -244,7 +244,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> FSUB = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("F-", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("F-", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 double n1 = Forth.POP_F_STACK();
                 double n2 = Forth.POP_F_STACK();
@@ -254,7 +254,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> FMUL = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("F*", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("F*", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 double n1 = Forth.POP_F_STACK();
                 double n2 = Forth.POP_F_STACK();
@@ -264,7 +264,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> FDIV = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("F/", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("F/", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 double n1 = Forth.POP_F_STACK();
                 double n2 = Forth.POP_F_STACK();
@@ -274,7 +274,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> FEXP = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("F**", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("F**", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 double n1 = Forth.POP_F_STACK();
                 double n2 = Forth.POP_F_STACK();
@@ -284,7 +284,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> DROP = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("DROP", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("DROP", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 Forth.NEXT();
@@ -293,7 +293,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> SWAP = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("SWAP", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("SWAP", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -305,7 +305,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> DUP = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("DUP", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("DUP", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int num = Forth.PARAM_STACK.Peek();
                 Forth.PARAM_STACK.Push(num);
@@ -315,7 +315,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> OVER = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("OVER", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("OVER", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int num = Forth.PARAM_STACK.Peek();
@@ -327,7 +327,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> ROT = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("ROT", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("ROT", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -341,7 +341,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> TWO_DROP = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("2DROP", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("2DROP", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -351,7 +351,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> TWO_DUP = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("2DUP", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("2DUP", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -365,7 +365,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> TWO_SWAP = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("2SWAP", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("2SWAP", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -381,7 +381,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> QDUP = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("?DUP", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("?DUP", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int num = Forth.PARAM_STACK.Peek();
                 if (num != 0)
@@ -394,7 +394,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> ADD1 = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("1+", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("1+", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int item = Forth.POP_P_STACK();
                 Forth.PARAM_STACK.Push(item + 1);
@@ -404,7 +404,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> SUB1 = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("1-", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("1-", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int item = Forth.POP_P_STACK();
                 Forth.PARAM_STACK.Push(item - 1);
@@ -414,7 +414,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> ADD = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("+", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("+", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -425,7 +425,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> SUB = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("-", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("-", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -436,7 +436,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> MUL = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("*", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("*", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -447,7 +447,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> DIVMOD = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("/MOD", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("/MOD", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -461,7 +461,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> EQUAL = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("=", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("=", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -472,7 +472,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> LESSTHAN = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("<", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("<", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -483,7 +483,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> GREATTHAN = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry(">", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry(">", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -494,7 +494,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> ZERO_EQL = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("0=", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("0=", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int num = Forth.POP_P_STACK();
                 Forth.PARAM_STACK.Push((num == 0) ? -1 : 0);
@@ -504,7 +504,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> ZERO_LST = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("0<", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("0<", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int num = Forth.POP_P_STACK();
                 Forth.PARAM_STACK.Push((num < 0) ? -1 : 0);
@@ -514,7 +514,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> AND = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("AND", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("AND", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -525,7 +525,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> OR = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("OR", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("OR", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -536,7 +536,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> XOR = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("XOR", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("XOR", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int n1 = Forth.POP_P_STACK();
                 int n2 = Forth.POP_P_STACK();
@@ -547,7 +547,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> INVERT = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("INVERT", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("INVERT", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int num = Forth.POP_P_STACK();
                 Forth.PARAM_STACK.Push(num ^ -1);
@@ -557,14 +557,14 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> EXIT = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("EXIT", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("EXIT", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
             })
         );
 
         public static readonly Lazy<DictionaryEntry> WRITEP = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("!", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("!", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int addr = Forth.POP_P_STACK();
                 int value = Forth.POP_P_STACK();
@@ -589,7 +589,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> READP = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("@", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("@", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int addr = Forth.POP_P_STACK();
                 int val = 0;
@@ -615,7 +615,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> PLUSSTORE = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("+!", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("+!", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int addr = Forth.POP_P_STACK();
                 int val = Forth.POP_P_STACK();
@@ -640,7 +640,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> STATE = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("STATE", DictionaryEntry.NONE, new int[]
+            () => new DictionaryEntry("STATE", DictionaryEntry.F_NONE, new int[]
             {
                 Forth.Locate("DOCOL"),
                 Forth.Locate("LIT"),
@@ -654,7 +654,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> DOT = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry(".", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry(".", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 if (Forth.PARAM_STACK.Count != 0)
                 {
@@ -672,7 +672,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> BASE = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("BASE", DictionaryEntry.NONE, new int[]
+            () => new DictionaryEntry("BASE", DictionaryEntry.F_NONE, new int[]
             {
                 Forth.Locate("DOCOL"),
                 Forth.Locate("LIT"),
@@ -686,7 +686,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> PUSHR = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry(">R", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry(">R", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int val = Forth.POP_P_STACK();
                 Forth.PUSH_R_STACK(val);
@@ -696,7 +696,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> POPR = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("R>", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("R>", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int val = Forth.POP_R_STACK();
                 Forth.PARAM_STACK.Push(val);
@@ -706,7 +706,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> RFETCH = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("R@", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("R@", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int val = Forth.POP_R_STACK();
                 Forth.PUSH_R_STACK(val);
@@ -717,7 +717,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> KEY = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("KEY", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("KEY", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 char input = '\0';
                 do
@@ -732,7 +732,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> EMIT = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("EMIT", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("EMIT", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int param = Forth.POP_P_STACK();
                 Forth.DoOutput(String.Format("{0}", ((char)(param)).ToString() ?? ""), false);
@@ -742,7 +742,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> WORD = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("WORD", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("WORD", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int addr = Forth.STRING_BUFFER.Count;
                 char c = Forth.DoInputChar(true);
@@ -783,7 +783,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> FIND = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("FIND", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("FIND", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int len = Forth.POP_P_STACK();
                 if (len > 0)
@@ -801,7 +801,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> IMMEDIATE = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("IMMEDIATE", DictionaryEntry.IMMEDIATE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("IMMEDIATE", DictionaryEntry.F_IMMED, (DictionaryEntry e) =>
             {
                 Forth.Dictionary[Forth.A2I(Forth.LATEST)].ToggleImmed();
                 Forth.NEXT();
@@ -810,7 +810,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> CREATE = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("CREATE", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("CREATE", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Words.WORD.Value.Invoke();
                 Words.PAREN_CREATE.Value.Invoke();
@@ -819,7 +819,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> COMMA = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry(",", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry(",", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int param = Forth.POP_P_STACK();
                 Forth.Dictionary.Last().Definition.Add(param);
@@ -829,7 +829,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> INSTATE = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("[", DictionaryEntry.IMMEDIATE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("[", DictionaryEntry.F_IMMED, (DictionaryEntry e) =>
             {
                 Forth.STATE = Forth.IMMEDIATE_MODE;
                 Forth.NEXT();
@@ -838,7 +838,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> OUTSTATE = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("]", DictionaryEntry.NONE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("]", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 Forth.STATE = Forth.COMPILE_MODE;
                 Forth.NEXT();
@@ -847,7 +847,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> BRACKET_TICK = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry("[']", DictionaryEntry.IMMEDIATE, (DictionaryEntry e) =>
+            () => new DictionaryEntry("[']", DictionaryEntry.F_IMMED, (DictionaryEntry e) =>
             {
                 Words.WORD.Value.Invoke();
                 Words.FIND.Value.Invoke();
@@ -867,7 +867,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> COLON = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry(":", DictionaryEntry.NONE, new int[]
+            () => new DictionaryEntry(":", DictionaryEntry.F_NONE, new int[]
             {
                 Forth.Locate("DOCOL"),
                 Forth.Locate("CREATE"),
@@ -884,7 +884,7 @@ namespace SharpForth
 
         public static readonly Lazy<DictionaryEntry> SEMICOLON = new Lazy<DictionaryEntry>
         (
-            () => new DictionaryEntry(";", DictionaryEntry.IMMEDIATE, new int[]
+            () => new DictionaryEntry(";", DictionaryEntry.F_IMMED, new int[]
             {
                 Forth.Locate("DOCOL"),
                 Forth.Locate("LIT"),
