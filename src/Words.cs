@@ -172,7 +172,7 @@ namespace SharpForth
         int y = POP_P_STACK();
         long l = POP_P_STACK_2D();
 
-        PUSH_D2P_STACK(((l * y) / x));
+        PUSH_D2P_STACK((long)(new System.Numerics.BigInteger(l) * y / x));
       } ));
 
     internal static readonly Lazy<DictionaryEntry> M_PLUS = new Lazy<DictionaryEntry>(() => new DictionaryEntry("M+", 0,

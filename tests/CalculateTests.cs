@@ -31,9 +31,9 @@ namespace SharpForth.Tests
         {
             string output = SharpForthRun.Output(
                 "-1 0 1 0 D+ D. SPACE 0 1 1 0 D- D. SPACE -1 0 D2* D. SPACE -6 S>D D2/ D. SPACE 65536 65536 UM* D. SPACE "
-                + "-3 4 M* D. SPACE -7 S>D 3 M+ D. SPACE -7 S>D DABS D. SPACE -3 S>D 2 S>D D< . 0 1 2 UM/MOD . .\n");
+                + "-3 4 M* D. SPACE -7 S>D 3 M+ D. SPACE -7 S>D DABS D. SPACE -3 S>D 2 S>D D< . 0 1 2 UM/MOD . . 2000000000 2000000000 M* 3 2 M*/ D.\n");
 
-            Assert.StartsWith("4294967296 4294967295 8589934590 -3 4294967296 -12 -4 7 -1 -2147483648 0 ", output);
+            Assert.StartsWith("4294967296 4294967295 8589934590 -3 4294967296 -12 -4 7 -1 -2147483648 0 6000000000000000000", output);
         }
 
         [Fact]

@@ -172,7 +172,7 @@ namespace SharpForth
                var n3 = Forth.POP_P_STACK();
                var n2 = Forth.POP_P_STACK();
                var d = Forth.POP_P_STACK_2D();
-               Forth.PUSH_D2P_STACK((d * n2) / n3);
+               Forth.PUSH_D2P_STACK((long)(new System.Numerics.BigInteger(d) * n2 / n3));
            }));
 
         private static readonly Lazy<DictionaryEntry> M_PLUS = new Lazy<DictionaryEntry>(() => new DictionaryEntry("M+", 0x00,
