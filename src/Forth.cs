@@ -1572,10 +1572,10 @@ namespace SharpForth {
                 }
 
                 // Get the response.
-                HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
+                using HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
 
                 // Get the stream object.
-                Stream strm = resp.GetResponseStream();
+                using Stream strm = resp.GetResponseStream();
 
                 // Output Status
                 Forth.DoOutput("{0} {1}\r\n", (int)resp.StatusCode, resp.StatusDescription);
@@ -1583,6 +1583,8 @@ namespace SharpForth {
                 // Get the contents.
                 string tmpString = null;
                 int count = 0;
+                Decoder utf8 = Encoding.UTF8.GetDecoder();
+                char[] chars = new char[Encoding.UTF8.GetMaxCharCount(buf.Length)];
 
                 do {
                     // Fill the buffer with data.
@@ -1590,8 +1592,8 @@ namespace SharpForth {
 
                     // Make sure we read some data.
                     if (count != 0) {
-                        // Translate from bytes to ASCII text.
-                        tmpString = Encoding.UTF8.GetString(buf, 0, count);
+                        // Translate from bytes to text, keeping a character split between reads for the next one.
+                        tmpString = new string(chars, 0, utf8.GetChars(buf, 0, count, chars, 0));
 
                         // Continue building the string.
                         sb.Append(tmpString);

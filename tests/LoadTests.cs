@@ -86,8 +86,9 @@ namespace SharpForth.Tests
                 while (server.IsListening)
                 {
                     var context = server.GetContext();
-                    byte[] page = Encoding.UTF8.GetBytes(": FROMWEB 99 . ;\n");
-                    context.Response.StatusCode = context.Request.Url.AbsolutePath == "/lib.f" ? 200 : 404;
+                    string path = context.Request.Url.AbsolutePath;
+                    byte[] page = Encoding.UTF8.GetBytes(path == "/wide.f" ? "\\" + new string('\u00e9', 50000) + "\n" : ": FROMWEB 99 . ;\n");
+                    context.Response.StatusCode = path == "/none.f" ? 404 : 200;
                     context.Response.OutputStream.Write(page, 0, page.Length);
                     context.Response.Close();
                 }
@@ -95,11 +96,12 @@ namespace SharpForth.Tests
 
             try
             {
-                string output = SharpForthRun.Output($"LOAD-URL http://127.0.0.1:{port}/lib.f .\nFROMWEB LOAD-URL http://127.0.0.1:{port}/none.f . LOAD-URL not-a-url .\n");
+                string output = SharpForthRun.Output($"LOAD-URL http://127.0.0.1:{port}/lib.f .\nFROMWEB LOAD-URL http://127.0.0.1:{port}/none.f . LOAD-URL not-a-url .\nLOAD-URL http://127.0.0.1:{port}/wide.f .\n");
 
                 Assert.Contains("200 OK\nReading 17 characters\n-1 ", output);
                 Assert.Contains("99 \nError: Url 'http://127.0.0.1:", output);
                 Assert.Contains("/none.f' not found.\n0 \nError: Url 'not-a-url' not found.\n0 ", output);
+                Assert.Contains("Reading 50002 characters\n-1 ", output);
             }
             finally
             {
