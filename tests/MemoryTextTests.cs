@@ -58,11 +58,11 @@ namespace SharpForth.Tests
         public void InputWordsReadFromTheInputStream()
         {
             string output = SharpForthRun.Output(
-                "CREATE BUF 20 ALLOT BUF 20 ACCEPT\nhello world\n. BUF 11 TYPE SPACE BUF 3 ACCEPT abc . BUF 3 TYPE SPACE BUF 10 EXPECT\nxyz\nSPAN @ . "
+                "CREATE BUF 20 ALLOT BUF 20 ACCEPT\nhello world\n. BUF 11 TYPE SPACE BUF 3 ACCEPT abc . BUF 3 TYPE SPACE BUF 0 ACCEPT . BUF 10 EXPECT\nxyz\nSPAN @ . "
                 + "CHAR | PARSE a b| TYPE SPACE WORD DUP FIND 0> . 0 0 S\" 12x\" >NUMBER . DROP D. SPACE S\" 456\" NUMBER . . "
-                + ": T SAVE-INPUT RESTORE-INPUT . ; T ( comment ) 1 2 + . \\ 9 .\nSOURCE-ID .\n");
+                + ": T SAVE-INPUT RESTORE-INPUT . ; T ( comment ) 1 2 + . \\ 9 .\nSOURCE-ID . 1 0 0 FIND . .\n");
 
-            Assert.StartsWith("11 hello world 3 abc 3 a b -1 1 12 0 456 0 3 0 ", output);
+            Assert.StartsWith("11 hello world 3 abc 0 3 a b -1 1 12 0 456 0 3 0 0 1 ", output);
         }
     }
 }

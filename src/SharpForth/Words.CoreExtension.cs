@@ -374,7 +374,7 @@ namespace SharpForth
             int Count = Forth.POP_P_STACK();
             int Address = Forth.POP_P_STACK();
             int BytesReadSoFar = 0;
-            do
+            while (BytesReadSoFar < Count)
             {
                 char res = Forth.DoInputChar(false);
                 if (res == '\x0000')
@@ -412,7 +412,6 @@ namespace SharpForth
                     BytesReadSoFar++;
                 }
             }
-            while (BytesReadSoFar < Count);
             Forth.PUSH_P_STACK(BytesReadSoFar);
         }));
 

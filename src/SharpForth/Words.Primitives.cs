@@ -786,9 +786,9 @@ namespace SharpForth
             () => new DictionaryEntry("FIND", DictionaryEntry.F_NONE, (DictionaryEntry e) =>
             {
                 int len = Forth.POP_P_STACK();
+                int addr = Forth.POP_P_STACK() & Forth.MTM;
                 if (len > 0)
                 {
-                    int addr = Forth.POP_P_STACK() & Forth.MTM;
                     Forth.PARAM_STACK.Push(Forth.Locate(Forth.FetchWord(addr, len, false)));
                 }
                 else

@@ -2003,9 +2003,9 @@ namespace SharpForth
                   delegate (DictionaryEntry e)
                   {
                       int u = Forth.POP_P_STACK();
+                      int a = Forth.POP_P_STACK() & Forth.MTM;
                       if (u > 0)
                       {
-                          int a = Forth.POP_P_STACK() & Forth.MTM;
                           Forth.PARAM_STACK.Push(Forth.Locate(Forth.FetchWord(a, u)));
                       }
                       else
@@ -3116,7 +3116,7 @@ namespace SharpForth
                       int u1 = Forth.POP_P_STACK();
                       int u2 = Forth.POP_P_STACK();
                       int n = 0;
-                      do
+                      while (n < u1)
                       {
                           char c = Forth.DoInputChar(false);
                           if (c == '\0')
@@ -3150,7 +3150,6 @@ namespace SharpForth
                           u2++;
                           n++;
                       }
-                      while (n < u1);
 
                       Forth.PUSH_P_STACK(n);
                   }));
