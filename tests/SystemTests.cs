@@ -7,12 +7,14 @@ namespace SharpForth.Tests
         [Fact]
         public void InspectsTheDictionaryAndGoesOnAfterAnError()
         {
-            string output = SharpForthRun.Output(": SQ DUP * ; SEE SQ SYNTAX BLANK SPACE SET BLANK SPACE SYNTAX NOPE 5 .\n");
+            string output = SharpForthRun.Output(
+                ": SQ DUP * ; SEE SQ : ST S\" abcd\" TYPE ; SEE ST SYNTAX BLANK SPACE SET BLANK SPACE SYNTAX NOPE SET 5 "
+                + ": SS SEE DUP ; IMMEDIATE : X SS ; 5 .\n");
 
             Assert.Contains(": SQ DUP * ;", output);
             Assert.Contains("BLANK ( c-addr u -- ) STRING ( String ) ", output);
-            Assert.Contains("Error: 'NOPE' is undefined.", output);
-            Assert.Contains("5 SharpForth is shutting down.", output);
+            Assert.Contains(": ST \"abcd\" TYPE ;", output);
+            Assert.Contains("Error: 'NOPE' is undefined.\n( n/a ) ( n/a ) \nError: SEE invoked in COMPILE_MODE.\n5 SharpForth is shutting down.", output);
         }
 
         [Fact]
@@ -46,7 +48,7 @@ namespace SharpForth.Tests
                 "12Q DROP 1 .\n. 2 .\n1 2 ABORT DEPTH .\n1 ABORT\" typed\" 3 .\n: T 0 ABORT\" zero\" 1 ABORT\" one\" ; T 4 .\n1 0 / 5 .\n");
 
             Assert.Contains("Error: Invalid Number\n1 \nError: Cannot Pop from Empty Parameter Stack.\n2 0 \nError: [-2] - 'typed' 3 \nError: [1] - 'one' 4 ", output);
-            Assert.Contains("Error: .NET Exception - Attempted to divide by zero.", output);
+            Assert.Contains("Error: .NET Exception - Attempted to divide by zero.\n\nError:                  mscorlib at System.Math.DivRem", output);
             Assert.EndsWith("5 SharpForth is shutting down.\n", output);
         }
 
@@ -54,9 +56,11 @@ namespace SharpForth.Tests
         public void SystemWordsAnswer()
         {
             string output = SharpForthRun.Output(
-                "TRACEON TRACE @ TRACEOFF TRACE @ . . VERSION . : T RDEPTH . ; T S\" /PAD\" ENVIRONMENT? . . S\" NOPE\" ENVIRONMENT? . TIME&DATE DEPTH . DROPALL TERM-WIDTH . EMIT? .\n");
+                "TRACEON TRACE @ TRACEOFF TRACE @ . . VERSION . : T RDEPTH . ; T S\" /PAD\" ENVIRONMENT? . . S\" NOPE\" ENVIRONMENT? . TIME&DATE DEPTH . DROPALL TERM-WIDTH . EMIT? . "
+                + "S\" MAX-D\" ENVIRONMENT? . D. SPACE S\" MAX-UD\" ENVIRONMENT? . U. SPACE U. SPACE S\" MAX-CHAR\" ENVIRONMENT? . . S\" FLOATING-STACK\" ENVIRONMENT? . . "
+                + "S\" DOUBLE\" ENVIRONMENT? . . : R DUP IF 1- RECURSE THEN ; TRACEON 20 R TRACEOFF .\n");
 
-            Assert.StartsWith("0 -1 100 1 -1 1024 0 6 80 -1 ", output);
+            Assert.StartsWith("0 -1 100 1 -1 1024 0 6 80 -1 -1 9223372036854775807 -1 4294967295 4294967295 -1 127 -1 65536 -1 -1 0 ", output);
         }
     }
 }

@@ -92,7 +92,7 @@ namespace SharpForth
                 if (traceOn)
                 {
                     preMessage = String.Format("{0}.Invoke() ", Name.PadLeft(16));
-                    preMessage = preMessage.PadRight(80 - Debug.IndentLevel * Debug.IndentSize - preMessage.Length);
+                    preMessage = preMessage.PadRight(Math.Max(0, 80 - Debug.IndentLevel * Debug.IndentSize - preMessage.Length));
                     preMessage += restOfMessage;
                     preMessage += Forth.PARAM_STACK.Count == 0 ? " )".Trim() : " )";
                     Debug.Print(preMessage);
@@ -104,7 +104,7 @@ namespace SharpForth
                 if (traceOn)
                 {
                     preMessage = String.Format("{0}.Execute()", Name.PadLeft(16));
-                    preMessage = preMessage.PadRight(80 - Debug.IndentLevel * Debug.IndentSize - preMessage.Length);
+                    preMessage = preMessage.PadRight(Math.Max(0, 80 - Debug.IndentLevel * Debug.IndentSize - preMessage.Length));
                     preMessage += restOfMessage;
                     preMessage += Forth.PARAM_STACK.Count == 0 ? " )".Trim() : " )";
                     Debug.Print(preMessage);
@@ -114,7 +114,7 @@ namespace SharpForth
             if (traceOn)
             {
                 string preMessage2 = String.Format("{0}        ->", Name.PadLeft(16));
-                preMessage2 = preMessage2.PadRight(80 - Debug.IndentLevel * Debug.IndentSize - preMessage2.Length);
+                preMessage2 = preMessage2.PadRight(Math.Max(0, 80 - Debug.IndentLevel * Debug.IndentSize - preMessage2.Length));
                 preMessage2 += restOfMessage;
                 string postMessage = Forth.PARAM_STACK.Count == 0 ? String.Empty : (" " + String.Join(", ", Forth.PARAM_STACK.ToArray().Reverse()));
                 Debug.Print(String.Format("{0} --{1} )", preMessage2, postMessage));
@@ -246,7 +246,7 @@ namespace SharpForth
                         {
                             switch ( Forth.STATE )
                             {
-                                case Compilation.COMPILE_MODE: { Forth.DoOutput(Forth.ErrorMarker + "SEE invoked in COMPILE_MODE.",true); break; }
+                                case Compilation.COMPILE_MODE: { Forth.DoOutput(Forth.ErrorMarker + "SEE invoked in COMPILE_MODE.",true); Cursor += 2; break; }
                                 case Compilation.INTERPRET_MODE:
                                     {
                                         Cursor++;

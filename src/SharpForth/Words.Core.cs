@@ -81,7 +81,7 @@ namespace SharpForth
                     catch(Exception ex)
                     {
                         Forth.DoOutput(Forth.ErrorMarker + ".NET Exception - " + ex.Message, true);
-                        Forth.DoOutput(Forth.ErrorMarker + "                 " + ex.Source + " " + ex.StackTrace[0].ToString(), true);
+                        Forth.DoOutput(Forth.ErrorMarker + "                 " + ex.Source + " " + ex.StackTrace.Split('\n')[0].Trim(), true);
 
                         // Decided we are "resetting" the system here so let's do so.
                         Forth.InitForth();

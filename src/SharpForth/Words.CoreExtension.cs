@@ -61,6 +61,7 @@ namespace SharpForth
             }
             else if (query.Equals("FLOATING-STACK"))
             {
+                Forth.PUSH_P_STACK((int)UInt16.MaxValue + 1);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (query.Equals("MAX-FLOAT"))
@@ -68,14 +69,14 @@ namespace SharpForth
                 Forth.PUSH_P_STACK(-1);
                 Forth.PUSH_F_STACK((double)Double.MaxValue);
             }
-            else if (query.Equals("MAX_CHAR"))
+            else if (query.Equals("MAX-CHAR"))
             {
                 Forth.PUSH_P_STACK(127);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (query.Equals("MAX-D"))
             {
-                Forth.PUSH_UD2P_STACK(UInt64.MaxValue);
+                Forth.PUSH_D2P_STACK(Int64.MaxValue);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (query.Equals("MAX-N"))
@@ -90,7 +91,7 @@ namespace SharpForth
             }
             else if (query.Equals("MAX-UD"))
             {
-                Forth.PUSH_UD2P_STACK((UInt64)UInt32.MaxValue);
+                Forth.PUSH_UD2P_STACK(UInt64.MaxValue);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (query.Equals("RETURN-STACK-CELLS"))
@@ -122,6 +123,7 @@ namespace SharpForth
             else if (query.Equals("DOUBLE"))
             {
                 Forth.PUSH_P_STACK(-1);
+                Forth.PUSH_P_STACK(-1);
             }
             else if (query.Equals("DOUBLE-EXT"))
             {
@@ -133,6 +135,7 @@ namespace SharpForth
             }
             else if (query.Equals("FACILITY"))
             {
+                Forth.PUSH_P_STACK(-1);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (query.Equals("FACILITY-EXT"))
@@ -157,6 +160,7 @@ namespace SharpForth
             }
             else if (query.Equals("TOOLS"))
             {
+                Forth.PUSH_P_STACK(-1);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (query.Equals("TOOLS-EXT"))

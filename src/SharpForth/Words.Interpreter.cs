@@ -431,7 +431,7 @@ namespace SharpForth
                 {
                   Forth.DoOutput(
                     string.Format(
-                      Forth.ErrorMarker + "Word not found and not convertable to a BASE {0} number.", Words.BASE),
+                      Forth.ErrorMarker + "Word not found and not convertable to a BASE {0} number.", Forth.BASE),
                     true);
                   Debug.Print(ex.Message);
                 }

@@ -95,7 +95,7 @@ namespace SharpForth
                                             Forth.DoOutput("{0}", (char)int32ByteUnion[j % 4]);
                                         }
                                     }
-                                    i += num >> 2;
+                                    i += ((num + 3) >> 2) - 1;
                                     Forth.DoOutput("\" ", newline: false);
                                 }
                                 else if (Forth.Dictionary[a].Name.Equals(Words.BRACKET_TICK.Value.Name))

@@ -1015,7 +1015,7 @@ namespace SharpForth
                    }
                }
 
-               if (found == false)
+               if (found == false || address == -1)
                {
                    Forth.DoOutput("( n/a ) ", false);
                }
@@ -1065,7 +1065,7 @@ namespace SharpForth
                    }
                }
 
-               if (found == false)
+               if (found == false || address == -1)
                {
                    Forth.DoOutput("( n/a ) ", false);
                }
@@ -1363,7 +1363,7 @@ namespace SharpForth
                                    }
                                }
 
-                               pc += len >> 2;
+                               pc += ((len + 3) >> 2) - 1;
                                Forth.DoOutput("\" ", false);
                            }
                            else if (Forth.Dictionary[tmp].Name.Equals(BRACKET_TICK.Value.Name))
@@ -2157,7 +2157,7 @@ namespace SharpForth
                           catch (Exception x)
                           {
                               Forth.DoOutput(Forth.ErrorMarker + ".NET Exception - " + x.Message, true);
-                              Forth.DoOutput(Forth.ErrorMarker + "                 " + x.Source + " " + x.StackTrace[0].ToString(), true);
+                              Forth.DoOutput(Forth.ErrorMarker + "                 " + x.Source + " " + x.StackTrace.Split('\n')[0].Trim(), true);
                               Forth.InitForth();
                               WELCOME.Value.Invoke();
                           }
@@ -2794,6 +2794,7 @@ namespace SharpForth
             }
             else if (q.Equals("FLOATING-STACK"))
             {
+                Forth.PUSH_P_STACK(65535 + 1);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (q.Equals("MAX-FLOAT"))
@@ -2801,14 +2802,14 @@ namespace SharpForth
                 Forth.PUSH_P_STACK(-1);
                 Forth.PUSH_F_STACK(double.MaxValue);
             }
-            else if (q.Equals("MAX_CHAR"))
+            else if (q.Equals("MAX-CHAR"))
             {
                 Forth.PUSH_P_STACK(127);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (q.Equals("MAX-D"))
             {
-                Forth.PUSH_UD2P_STACK(0xffffffffffffffff);
+                Forth.PUSH_UD2P_STACK(0x7fffffffffffffff);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (q.Equals("MAX-N"))
@@ -2823,7 +2824,7 @@ namespace SharpForth
             }
             else if (q.Equals("MAX-UD"))
             {
-                Forth.PUSH_UD2P_STACK(0x00000000ffffffff);
+                Forth.PUSH_UD2P_STACK(0xffffffffffffffff);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (q.Equals("RETURN-STACK-CELLS"))
@@ -2855,6 +2856,7 @@ namespace SharpForth
             else if (q.Equals("DOUBLE"))
             {
                 Forth.PUSH_P_STACK(-1);
+                Forth.PUSH_P_STACK(-1);
             }
             else if (q.Equals("DOUBLE-EXT"))
             {
@@ -2866,6 +2868,7 @@ namespace SharpForth
             }
             else if (q.Equals("FACILITY"))
             {
+                Forth.PUSH_P_STACK(-1);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (q.Equals("FACILITY-EXT"))
@@ -2890,6 +2893,7 @@ namespace SharpForth
             }
             else if (q.Equals("TOOLS"))
             {
+                Forth.PUSH_P_STACK(-1);
                 Forth.PUSH_P_STACK(-1);
             }
             else if (q.Equals("TOOLS-EXT"))
